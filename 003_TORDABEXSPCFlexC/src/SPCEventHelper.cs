@@ -1,0 +1,198 @@
+namespace TORDABEX.SPC.FlexC
+{
+    using TORDABEX.SPC.Common;
+    using TORDABEX.SPC.Common.Definitions;
+    using TORDABEX.SPC.Common.Entities;
+    using TORDABEX.Utils;
+    using System;
+
+    public enum SPCEventSource
+    {
+        Panel,
+        Area,
+        Zone,
+        Output,
+        Door,
+        Unknown,
+		Expander,
+	}
+
+    public class SPCEventHelper
+    {
+        /// <summary>
+        /// Gets the event source from the event id.
+        /// </summary>
+        /// <param name="id">The event identifier.</param>
+        /// <returns></returns>
+        public static SPCEventSource GetEventSource( uint id )
+        {
+            SPCEventSource retVal = SPCEventSource.Unknown;
+
+            if( id >= 1000 && id <= 1923 )
+            {
+                retVal = SPCEventSource.Zone;
+            }
+            else if( id >= 2100 && id <= 2107 )
+            {
+                retVal = SPCEventSource.Zone;
+            }
+            else if( id >= 3500 && id <= 3517 )
+            {
+                retVal = SPCEventSource.Area;
+            }
+            else if( id >= 3000 && id <= 3016 )
+            {
+                retVal = SPCEventSource.Door;
+            }
+            else if (id >= 4000 && (id < 5306 || id > 5307))
+            {
+                retVal = SPCEventSource.Panel;
+            }
+            else if ( id >= 5306 && id <= 5307 )
+            {
+                retVal = SPCEventSource.Expander;
+            }
+
+            return retVal;
+        }
+        
+        public static bool EventHasToBeConsidered( uint eventId )
+        {
+            var eventSource = SPCEventHelper.GetEventSource(eventId);
+
+            switch( eventSource )
+            {
+                case SPCEventSource.Zone:
+                    return true; 
+                case SPCEventSource.Area:
+                     return true;
+                case SPCEventSource.Output:
+                    return true;
+                case SPCEventSource.Panel:
+                    return true;
+                case SPCEventSource.Expander:
+                    return true;
+                default:
+                    return false;
+			}
+        }
+
+        /// <summary>
+        /// Tries to get a <see cref="TORDABEX.SPC.Common.Definitions.SPCState"/> value from the specified entity event identifier.
+        /// </summary>
+        /// <param name="id">The identifier.</param>
+        /// <param name="state">The state.</param>
+        public static bool TryGetStateFromEventId( uint id, out SPCState? state )
+        {
+            state = null;
+
+            if( !SPCEventHelper.EventHasToBeConsidered(id) )
+            {
+                return false;
+            }
+
+            SPCEventSource eventSource = SPCEventHelper.GetEventSource(id);
+
+            switch( eventSource )
+            {
+                case SPCEventSource.Zone:
+                    uint groupedId = SPCEventHelper.GetGroupedId( id, SPCItemTypes.Zone );
+                    if (Enum.IsDefined(typeof(ZoneEvents), groupedId))
+                    {
+                        switch ((ZoneEvents)(int)groupedId)
+                        {                            
+                            case ZoneEvents.INTRUDER_ALARM: state = SPCState.Alarmed; break;
+                            case ZoneEvents.INTRUDER_RESTORE: state = SPCState.Normal; break;
+                            case ZoneEvents.FIRE_ALARM: state = SPCState.AlarmedFire; break;
+                            case ZoneEvents.FIRE_RESTORE: state = SPCState.Normal; break;
+                            case ZoneEvents.ZONE_FAULT: state = SPCState.Tech; break;
+                            case ZoneEvents.FAULT_RESTORE: state = SPCState.Normal; break;
+                            case ZoneEvents.TAMPER: state = SPCState.Tech; break;
+                            case ZoneEvents.TAMPER_RESTORE: state = SPCState.Normal; break;
+                            case ZoneEvents.ISOLATE: state = SPCState.Isolated; break;
+                            case ZoneEvents.DEISOLATE: state = SPCState.Normal; break;
+                            case ZoneEvents.ARMED_IN: state = SPCState.Armed; break;
+                            case ZoneEvents.ARMED_OUT: state = SPCState.Normal; break;
+						}
+                    }
+                    break;
+                case SPCEventSource.Area:
+                    if (Enum.IsDefined(typeof(AreaEvent), id))
+                    {
+                        switch ((AreaEvent)(int)id)
+                        {
+                            case AreaEvent.SET_PARTIALLY: state = SPCState.Partial; break;
+                            case AreaEvent.SET_FULLY: state = SPCState.Full; break;
+                            case AreaEvent.UNSET_SCHEDULE: state = SPCState.Unset; break;
+                            case AreaEvent.UNSET_CODE: state = SPCState.UnsetCode; break;
+                            case AreaEvent.ALARM: state = SPCState.Alarm; break;
+						}
+                    }
+                    break;
+                case SPCEventSource.Panel:
+                    if (Enum.IsDefined(typeof(PanelEvents), id))
+                    {
+                        switch ((PanelEvents)(int)id)
+                        {
+                            case PanelEvents.MAINS_FAILED: state = SPCState.ACNA; break;
+                            case PanelEvents.MAINS_RESTORE: state = SPCState.ACNR; break;
+                            case PanelEvents.EXP_SUPERVISION_FAIL: state = SPCState.COFD; break;
+                        }
+                    }
+                    break;
+                case SPCEventSource.Expander:
+                    if (Enum.IsDefined(typeof(ExpanderEvents), id))
+                    {
+                        switch ((ExpanderEvents)(int)id)
+                        {
+                            case ExpanderEvents.MAINS_OPEN: state = SPCState.Open; break;
+                            case ExpanderEvents.MAINS_CLOSE: state = SPCState.Close; break;
+                        }
+                    }
+                    break;
+                default:
+                    Logger.LogInfo(typeof(SPCEventSource), string.Format("[SPCMonitor EventSource]: Event {0} for {1} not associated to a Milestone Event", id, eventSource));
+                    return false;
+            }
+
+            if( state.HasValue )
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Gets the grouped event identifier depending on source using rules.
+        /// </summary>
+        /// <param name="id">The identifier.</param>
+        /// <param name="itemType">Type of the item.</param>
+        /// <returns></returns>
+        private static uint GetGroupedId( uint id, SPCItemTypes itemType )
+		{
+            switch( itemType )
+            {    
+                case SPCItemTypes.Input:
+                    return id;
+                case SPCItemTypes.Area:
+                    if( id >= 3505 && id <= 3508 )
+                    {
+                        return id - 4;
+                    }
+                    return id;
+                case SPCItemTypes.Zone:
+                    if( id < 2000 ) // input related events grouping
+                    {
+                        return ( id / 100 ) * 100;
+                    }
+                    return id;
+                case SPCItemTypes.Output:
+                    return id;
+                case SPCItemTypes.PGM:
+                    return id;
+            }
+            return id;
+        }
+    }
+}

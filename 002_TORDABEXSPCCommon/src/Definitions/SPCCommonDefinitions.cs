@@ -246,30 +246,30 @@ namespace TORDABEX.SPC.Common.Definitions
             /// must equal what GetIconKey(state, SPCItemTypes.Panel) returns, because both build
             /// the same string.
             /// </summary>
-            public static readonly Guid Panel_Disabled        = new Guid($"{Panel_Base}{(int)SPCState.PanelDisabled      :00}");
-            public static readonly Guid Panel_Enabled         = new Guid($"{Panel_Base}{(int)SPCState.PanelEnabled       :00}");
-            public static readonly Guid Panel_Unknown         = new Guid($"{Panel_Base}{(int)SPCState.PanelUnknown       :00}");
-            public static readonly Guid Panel_WithAlerts_One  = new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsOne :00}");
-            public static readonly Guid Panel_WithAlerts_Two  = new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsTwo :00}");
-            public static readonly Guid Panel_WithAlerts_Three= new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsThree:00}");
-            public static readonly Guid Panel_WithAlerts_Four = new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsFour :00}");
-            public static readonly Guid Panel_WithAlerts_Five = new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsFive :00}");
-            public static readonly Guid Panel_WithAlerts_Six  = new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsSix  :00}");
-            public static readonly Guid Panel_WithAlerts_Seven= new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsSeven:00}");
-            public static readonly Guid Panel_WithAlerts_Eight= new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsEight:00}");
-            public static readonly Guid Panel_WithAlerts_Nine = new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsNine :00}");
-            public static readonly Guid Panel_WithAlerts_A_Lot= new Guid($"{Panel_Base}{(int)SPCState.PanelWithAlertsAlot :00}");
-            public static readonly Guid Panel_Connected       = new Guid($"{Panel_Base}{(int)SPCState.PanelConnected     :00}");
+            public static readonly Guid Panel_Disabled        = new Guid($"{Panel_Base}{(int)SPCState.Panel_Disable      :00}");
+            public static readonly Guid Panel_Enabled         = new Guid($"{Panel_Base}{(int)SPCState.Panel_Enable       :00}");
+            public static readonly Guid Panel_Unknown         = new Guid($"{Panel_Base}{(int)SPCState.Panel_Unknown       :00}");
+            public static readonly Guid Panel_WithAlerts_One  = new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_One :00}");
+            public static readonly Guid Panel_WithAlerts_Two  = new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_Two :00}");
+            public static readonly Guid Panel_WithAlerts_Three= new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_Three:00}");
+            public static readonly Guid Panel_WithAlerts_Four = new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_Four :00}");
+            public static readonly Guid Panel_WithAlerts_Five = new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_Five :00}");
+            public static readonly Guid Panel_WithAlerts_Six  = new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_Six  :00}");
+            public static readonly Guid Panel_WithAlerts_Seven= new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_Seven:00}");
+            public static readonly Guid Panel_WithAlerts_Eight= new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_Eight:00}");
+            public static readonly Guid Panel_WithAlerts_Nine = new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_Nine :00}");
+            public static readonly Guid Panel_WithAlerts_A_Lot= new Guid($"{Panel_Base}{(int)SPCState.Panel_WithAlerts_A_Lot :00}");
+            public static readonly Guid Panel_Connected       = new Guid($"{Panel_Base}{(int)SPCState.Panel_Connected     :00}");
             #endregion
 
             #region Area icons Guids
             private static string Area_Base = $"{Guid_Base}{(int)SPCItemTypes.Area}{NueveCeros}";
-            public static readonly Guid Area_Unknown    = new Guid($"{Area_Base}{(int)SPCState.AreaUnknown      :00}");
-            public static readonly Guid Area_Unset      = new Guid($"{Area_Base}{(int)SPCState.AreaUnset        :00}");
-            public static readonly Guid Area_Fullset    = new Guid($"{Area_Base}{(int)SPCState.AreaFullset      :00}");
-            public static readonly Guid Area_Partset_A  = new Guid($"{Area_Base}{(int)SPCState.AreaPartsetA     :00}");
-            public static readonly Guid Area_Partset_B  = new Guid($"{Area_Base}{(int)SPCState.AreaPartsetB     :00}");
-            public static readonly Guid Area_Disabled   = new Guid($"{Area_Base}{(int)SPCState.AreaDisabled     :00}");
+            public static readonly Guid Area_Unknown    = new Guid($"{Area_Base}{(int)SPCState.Area_Unknown      :00}");
+            public static readonly Guid Area_Unset      = new Guid($"{Area_Base}{(int)SPCState.Area_Unset        :00}");
+            public static readonly Guid Area_Fullset    = new Guid($"{Area_Base}{(int)SPCState.Area_FullSet      :00}");
+            public static readonly Guid Area_Partset_A  = new Guid($"{Area_Base}{(int)SPCState.Area_PartSetA     :00}");
+            public static readonly Guid Area_Partset_B  = new Guid($"{Area_Base}{(int)SPCState.Area_PartSetB     :00}");
+            public static readonly Guid Area_Disabled   = new Guid($"{Area_Base}{(int)SPCState.Area_Disabled     :00}");
             #endregion 
 
             #region Detector icons Guids
@@ -281,15 +281,15 @@ namespace TORDABEX.SPC.Common.Definitions
             /// </summary>
             public static List<string> _SPCZoneStates = new List<string>()
             {
-                $"{(int)SPCState.DetectorUnknown  :00}",
-                $"{(int)SPCState.DetectorStandby  :00}",
-                $"{(int)SPCState.DetectorArmed    :00}",
-                $"{(int)SPCState.DetectorAlarm    :00}",
-                $"{(int)SPCState.DetectorTrouble  :00}",
-                $"{(int)SPCState.DetectorTamper   :00}",
-                $"{(int)SPCState.DetectorBypassed :00}",
-                $"{(int)SPCState.DetectorDisabled :00}",
-                $"{(int)SPCState.DetectorOpen     :00}"
+                $"{(int)SPCState.Zone_Unknown  :00}",
+                $"{(int)SPCState.Zone_Unset  :00}",
+                $"{(int)SPCState.Zone_Set    :00}",
+                $"{(int)SPCState.Zone_Alarm    :00}",
+                $"{(int)SPCState.Zone_Trouble  :00}",
+                $"{(int)SPCState.Zone_Tamper   :00}",
+                $"{(int)SPCState.Zone_Bypass :00}",
+                $"{(int)SPCState.Zone_Disabled :00}",
+                $"{(int)SPCState.Zone_Open     :00}"
             };
             /// <summary>
             /// This base is followed by two digits of detector type and two digits of state, giving
@@ -300,7 +300,7 @@ namespace TORDABEX.SPC.Common.Definitions
             private static string Zone_Volumetric_Base   = $"{Zone_Base}{(int)DetectorTypes.Volumetric  :00}";
             private static string Zone_Seismic_Base      = $"{Zone_Base}{(int)DetectorTypes.Seismic     :00}";
             private static string Zone_GlassBreak_Base   = $"{Zone_Base}{(int)DetectorTypes.GlassBreak  :00}";
-            private static string Zone_Magnetic_Base     = $"{Zone_Base}{(int)DetectorTypes.Magnetic    :00}";
+            private static string Zone_Magnetic_Base     = $"{Zone_Base}{(int)DetectorTypes.MagneticContact    :00}";
             private static string Zone_PanicButton_Base  = $"{Zone_Base}{(int)DetectorTypes.PanicButton :00}";
             private static string Zone_Fire_Base         = $"{Zone_Base}{(int)DetectorTypes.Fire        :00}";
             private static string Zone_Gas_Base          = $"{Zone_Base}{(int)DetectorTypes.Gas         :00}";
@@ -437,25 +437,25 @@ namespace TORDABEX.SPC.Common.Definitions
 
             #region Output icons Guids
             private static string Output_Base = $"{Guid_Base}{(int)SPCItemTypes.Output}{NueveCeros}";
-            public static readonly Guid Output_Clear    = new Guid($"{Output_Base}{(int)SPCState.OutputClear  :00}");
-            public static readonly Guid Output_Set      = new Guid($"{Output_Base}{(int)SPCState.OutputSet    :00}");
-            public static readonly Guid Output_Unknown  = new Guid($"{Output_Base}{(int)SPCState.OutputUnknown:00}");
+            public static readonly Guid Output_Clear    = new Guid($"{Output_Base}{(int)SPCState.Output_Clear  :00}");
+            public static readonly Guid Output_Set      = new Guid($"{Output_Base}{(int)SPCState.Output_Set    :00}");
+            public static readonly Guid Output_Unknown  = new Guid($"{Output_Base}{(int)SPCState.Output_Unknown:00}");
             #endregion
 
             #region Keyboards icons Guids
             /// <summary>
-            /// The Keyboard fields use SPCItemTypes.Keypad, so their keys agree with
-            /// GetIconKey(state, SPCItemTypes.Keypad).
+            /// The Keyboard fields use SPCItemTypes.Keyboard, so their keys agree with
+            /// GetIconKey(state, SPCItemTypes.Keyboard).
             /// </summary>
-            private static string Keyboard_Base = $"{Guid_Base}{(int)SPCItemTypes.Keypad}{NueveCeros}";
-            public static readonly Guid Keyboard_Idle    = new Guid($"{Keyboard_Base}{(int)SPCState.KeypadIdle         :00}");
-            public static readonly Guid Keyboard_Unknown = new Guid($"{Keyboard_Base}{(int)SPCState.KeypadUnknown      :00}");
+            private static string Keyboard_Base = $"{Guid_Base}{(int)SPCItemTypes.Keyboard}{NueveCeros}";
+            public static readonly Guid Keyboard_Idle    = new Guid($"{Keyboard_Base}{(int)SPCState.Keyboard_Idle         :00}");
+            public static readonly Guid Keyboard_Unknown = new Guid($"{Keyboard_Base}{(int)SPCState.Keyboard_Unknown      :00}");
             #endregion
 
             #region Expanders icons Guids
             private static string Expander_Base = $"{Guid_Base}{(int)SPCItemTypes.Expander}{NueveCeros}";
-            public static readonly Guid Expander_Idle    = new Guid($"{Expander_Base}{(int)SPCState.ExpanderIdle       :00}");
-            public static readonly Guid Expander_Unknown = new Guid($"{Expander_Base}{(int)SPCState.ExpanderUnknown    :00}");
+            public static readonly Guid Expander_Idle    = new Guid($"{Expander_Base}{(int)SPCState.Expander_Idle       :00}");
+            public static readonly Guid Expander_Unknown = new Guid($"{Expander_Base}{(int)SPCState.Expander_Unknown    :00}");
             #endregion
         }
 

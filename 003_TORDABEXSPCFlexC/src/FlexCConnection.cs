@@ -10,7 +10,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Xml.Linq;
-using static TORDABEX.SPC.Common.Definitions;
+using TORDABEX.SPC.Common.Definitions;
 
 namespace TORDABEX.SPC.FlexC
 {
@@ -159,7 +159,7 @@ namespace TORDABEX.SPC.FlexC
                 RctSequence = ++MySeqNumber,
                 SptAccountCode = SPT_AccountCode,
                 RctIdentifier = RCT_ID,
-                MessageId = MessageTypes.DATA,
+                MessageId = MessageTypes.DATA_CMD,
             };
             // dataHeader
             _msg.dataHeader = new byte[8];
@@ -269,47 +269,47 @@ namespace TORDABEX.SPC.FlexC
             {
                 handlingAMessage = true;
                 FlexCMessage _msg = new FlexCMessage(this, data.ToArray());
-                if (_msg.MessageId != MessageTypes.POLL)
+                if (_msg.MessageId != MessageTypes.POLL_CMD)
                     Logger.LogDebug(GetType(), String.Format("[{0}]: Data received from {1}:{2}", LOCATION, remoteEP.Address, remoteEP.Port));
                 // Validation
                 if (ValidateMessage(data.ToArray()) != null)
                 {
-                    if (_msg.MessageId != MessageTypes.POLL)
+                    if (_msg.MessageId != MessageTypes.POLL_CMD)
                         Logger.LogDebug(GetType(), String.Format("[{0}]: Message is {1}", LOCATION, _msg.MessageId));
                     // Handshaking sequence
                     System.Console.WriteLine(_msg.MessageId.ToString() + " RECEIVED. [ " + DateTime.Now.ToString("HH:mm:ss") + " ]");
                     System.Console.WriteLine(_msg.ToTrace("RECEIVED MESSAGE:"));
                     switch (_msg.MessageId)
                     {
-                        case MessageTypes.CONNECT:
+                        case MessageTypes.CONNECT_CMD:
                             ProcessConnectCommand(_msg);
                             break;
 
-                        case MessageTypes.UPDATE_SPT_ENC:
+                        case MessageTypes.ENCRYPTION_KEY_UPDATE_CMD:
                             ProcessUpdateEncKeyCommand(_msg);
                             break;
 
-                        case MessageTypes.POLL:
+                        case MessageTypes.POLL_CMD:
                             ProcessPollCommand(_msg);
                             break;
 
-                        case MessageTypes.RECONNECT:
+                        case MessageTypes.RECONNECT_CMD:
                             ProcessReconnectCommand(_msg);
                             break;
 
                         // SPC Event notification
-                        case MessageTypes.EVENT:
+                        case MessageTypes.EVENT_CMD:
                             ProcessEventCommand(_msg);
                             break;
 
                         // XML data reception
-                        case MessageTypes.DATA:
+                        case MessageTypes.DATA_CMD:
                             ProcessDataCommand(_msg);
                             break;
 
                         case MessageTypes.POLL_ACK:
                         case MessageTypes.CONNECT_ACK:
-                        case MessageTypes.UPDATE_SPT_ENC_ACK:
+                        case MessageTypes.ENCRYPTION_KEY_UPDATE_ACK:
                         case MessageTypes.EVENT_ACK:
                         case MessageTypes.DATA_ACK:
                             ProcessACK(_msg);

@@ -5,7 +5,7 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 
-using static TORDABEX.SPC.Common.Definitions;
+using TORDABEX.SPC.Common.Definitions;
 
 namespace TORDABEX.SPC.FlexC
 {
@@ -111,10 +111,10 @@ namespace TORDABEX.SPC.FlexC
         {
             connectionBase = conn;
             // It needs the connection forAppMessageData
-            if (EncryptionWrapper.CheckFlexcEncryptionDllActivated() == SpcRet.SPCR_Success)
+            if (EncryptionWrapper.CheckFlexcEncryptionDllActivated() == SpcRet.RET_OK)
                 return;
             SpcRet initResult = EncryptionWrapper.ActivateFlexcEncryptionDll(EncryptionWrapper.Username, EncryptionWrapper.Password);
-            LastStatusSMessage = (initResult == SpcRet.SPCR_Success) ? "OK - Initialized" : "ERROR - Not initialized(" + initResult + ")";
+            LastStatusSMessage = (initResult == SpcRet.RET_OK) ? "OK - Initialized" : "ERROR - Not initialized(" + initResult + ")";
         }
 
         /// <summary>
@@ -168,27 +168,27 @@ namespace TORDABEX.SPC.FlexC
             DataLength = 0;
             switch (source.MessageId)
             {
-                case MessageTypes.CONNECT:
+                case MessageTypes.CONNECT_CMD:
                     MessageId = MessageTypes.CONNECT_ACK;
                     break;
 
-                case MessageTypes.RECONNECT:
+                case MessageTypes.RECONNECT_CMD:
                     MessageId = MessageTypes.RECONNECT_ACK;
                     break;
 
-                case MessageTypes.POLL:
+                case MessageTypes.POLL_CMD:
                     MessageId = MessageTypes.POLL_ACK;
                     break;
 
-                case MessageTypes.UPDATE_SPT_ENC:
-                    MessageId = MessageTypes.UPDATE_SPT_ENC_ACK;
+                case MessageTypes.ENCRYPTION_KEY_UPDATE_CMD:
+                    MessageId = MessageTypes.ENCRYPTION_KEY_UPDATE_ACK;
                     break;
 
-                case MessageTypes.EVENT:
+                case MessageTypes.EVENT_CMD:
                     MessageId = MessageTypes.EVENT_ACK;
                     break;
 
-                case MessageTypes.DATA:
+                case MessageTypes.DATA_CMD:
                     this.MessageId = MessageTypes.DATA_ACK;
                     this.appDataLen = source.appDataLen;
                     int length = isNewApplicationMessage ? source.DataLength : ApplicationOffset + source.DataLength;
@@ -264,7 +264,7 @@ namespace TORDABEX.SPC.FlexC
             if (EncryptionWrapper.EncryptMessage(connectionBase.EncryptionKey,
                 EncryptionWrapper.DefaultEncIV, arrayByte, 
                 16, arrayByte.Length - 16, 
-                result, 16, out outLen) != SpcRet.SPCR_Success)
+                result, 16, out outLen) != SpcRet.RET_OK)
                 return null;
             return result;
         }

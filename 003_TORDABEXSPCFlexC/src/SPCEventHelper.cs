@@ -101,18 +101,18 @@ namespace TORDABEX.SPC.FlexC
                     {
                         switch ((ZoneEvents)(int)groupedId)
                         {                            
-                            case ZoneEvents.INTRUDER_ALARM: state = SPCState.Alarmed; break;
-                            case ZoneEvents.INTRUDER_RESTORE: state = SPCState.Normal; break;
-                            case ZoneEvents.FIRE_ALARM: state = SPCState.AlarmedFire; break;
-                            case ZoneEvents.FIRE_RESTORE: state = SPCState.Normal; break;
-                            case ZoneEvents.ZONE_FAULT: state = SPCState.Tech; break;
-                            case ZoneEvents.FAULT_RESTORE: state = SPCState.Normal; break;
-                            case ZoneEvents.TAMPER: state = SPCState.Tech; break;
-                            case ZoneEvents.TAMPER_RESTORE: state = SPCState.Normal; break;
-                            case ZoneEvents.ISOLATE: state = SPCState.Isolated; break;
-                            case ZoneEvents.DEISOLATE: state = SPCState.Normal; break;
-                            case ZoneEvents.ARMED_IN: state = SPCState.Armed; break;
-                            case ZoneEvents.ARMED_OUT: state = SPCState.Normal; break;
+                            case ZoneEvents.Z_Alarm_Begin: state = SPCState.Zone_Alarm; break;
+                            case ZoneEvents.Z_Alarm_End: state = SPCState.Zone_Unset; break;
+                            case ZoneEvents.Z_Open_Begin: state = SPCState.Zone_Open; break;
+                            case ZoneEvents.Z_Open_End: state = SPCState.Zone_Unset; break;
+                            case ZoneEvents.Z_Trouble_Begin: state = SPCState.Zone_Trouble; break;
+                            case ZoneEvents.Z_Trouble_End: state = SPCState.Zone_Unset; break;
+                            case ZoneEvents.Z_Tamper_Begin: state = SPCState.Zone_Tamper; break;
+                            case ZoneEvents.Z_Tamper_End: state = SPCState.Zone_Unset; break;
+                            case ZoneEvents.Z_Isolate_Begin: state = SPCState.Zone_Bypass; break;
+                            case ZoneEvents.Z_Isolate_End: state = SPCState.Zone_Unset; break;
+                            case ZoneEvents.Z_Inhibit_Begin: state = SPCState.Zone_Bypass; break;
+                            case ZoneEvents.Z_Inhibit_End: state = SPCState.Zone_Unset; break;
 						}
                     }
                     break;
@@ -121,11 +121,11 @@ namespace TORDABEX.SPC.FlexC
                     {
                         switch ((AreaEvent)(int)id)
                         {
-                            case AreaEvent.SET_PARTIALLY: state = SPCState.Partial; break;
-                            case AreaEvent.SET_FULLY: state = SPCState.Full; break;
-                            case AreaEvent.UNSET_SCHEDULE: state = SPCState.Unset; break;
-                            case AreaEvent.UNSET_CODE: state = SPCState.UnsetCode; break;
-                            case AreaEvent.ALARM: state = SPCState.Alarm; break;
+                            case AreaEvent.Area_SetA: state = SPCState.Area_PartSetA; break;
+                            case AreaEvent.Area_SetB: state = SPCState.Area_PartSetB; break;
+                            case AreaEvent.Area_SetFull: state = SPCState.Area_FullSet; break;
+                            case AreaEvent.Area_Unset: state = SPCState.Area_Unset; break;
+                            case AreaEvent.Area_AlarmConfirmed: state = SPCState.Area_Alarmed; break;
 						}
                     }
                     break;
@@ -134,9 +134,9 @@ namespace TORDABEX.SPC.FlexC
                     {
                         switch ((PanelEvents)(int)id)
                         {
-                            case PanelEvents.MAINS_FAILED: state = SPCState.ACNA; break;
-                            case PanelEvents.MAINS_RESTORE: state = SPCState.ACNR; break;
-                            case PanelEvents.EXP_SUPERVISION_FAIL: state = SPCState.COFD; break;
+                            case PanelEvents.Panel_Disconnected: state = SPCState.Panel_Disconnected; break;
+                            case PanelEvents.Panel_Connected: state = SPCState.Panel_Connected; break;
+                            case PanelEvents.Panel_ArmForced: state = SPCState.Panel_ArmForced; break;
                         }
                     }
                     break;
@@ -145,8 +145,8 @@ namespace TORDABEX.SPC.FlexC
                     {
                         switch ((ExpanderEvents)(int)id)
                         {
-                            case ExpanderEvents.MAINS_OPEN: state = SPCState.Open; break;
-                            case ExpanderEvents.MAINS_CLOSE: state = SPCState.Close; break;
+                            case ExpanderEvents.Expander_Disconnected: state = SPCState.Expander_Unknown; break;
+                            case ExpanderEvents.Expander_Connected: state = SPCState.Expander_Idle; break;
                         }
                     }
                     break;
@@ -173,8 +173,6 @@ namespace TORDABEX.SPC.FlexC
 		{
             switch( itemType )
             {    
-                case SPCItemTypes.Input:
-                    return id;
                 case SPCItemTypes.Area:
                     if( id >= 3505 && id <= 3508 )
                     {
@@ -188,8 +186,6 @@ namespace TORDABEX.SPC.FlexC
                     }
                     return id;
                 case SPCItemTypes.Output:
-                    return id;
-                case SPCItemTypes.PGM:
                     return id;
             }
             return id;

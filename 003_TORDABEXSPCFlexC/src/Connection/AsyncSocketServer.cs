@@ -354,10 +354,10 @@ namespace TORDABEX.SPC.FlexC.Connection
                         byte[] data2 = new byte[stateObj.declaredLength];
                         System.Buffer.BlockCopy(encBytes, 0, data2, 0, 16);
                         int newLength;
-                        SpcRet ret = EncryptionWrapper.DecryptMessage(EncryptionWrapper.EncryptionKey, EncryptionWrapper.DefaultEncIV, 
+                        SpcRet ret = EncryptionWrapper.DecryptMessage(this.encryptionKeyBytes, EncryptionWrapper.DefaultEncIV, 
                             encBytes, 16, encBytes.Length - 16, data2, 
                             16, out newLength);
-                        if (ret != SpcRet.SUCCESS)
+                        if (ret != SpcRet.RET_OK)
                         {
                             Console.WriteLine("Error desencriptando: " + ret.ToString());
                             receivingMRE.Set();
@@ -406,8 +406,8 @@ namespace TORDABEX.SPC.FlexC.Connection
 
         internal void Send(FlexCMessage message)
         {
-            if (message.MessageId != MessageTypes.TAMPERING_NOTIFICATION
-                && message.MessageId != MessageTypes.ACARS_MESSAGE)
+            if (message.MessageId != MessageTypes.POLL_ACK
+                && message.MessageId != MessageTypes.EVENT_ACK)
             {
                 string returnMessage = string.Format("Enqueuing {0} message to be sent. ", message.MessageId);
                 Console.WriteLine(message.ToTrace("MESSAGE TO BE SENT:"));

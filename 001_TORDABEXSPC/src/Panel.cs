@@ -7,7 +7,7 @@ using TORDABEX.SPC.Common.Definitions;
 using TORDABEX.SPC.Common.Entities;
 using TORDABEX.SPC.FlexC;
 using TORDABEX.SPC.FleXML;
-using TORDABEX.SPC.FleXML.Commands;
+using static TORDABEX.SPC.FleXML.Commands;
 using TORDABEX.Utils;
 using System;
 using System.Collections.Concurrent;
@@ -103,7 +103,7 @@ namespace TORDABEX.SPC
             settings = new SPCSettings()
             {
                 Name = name,
-                DefaultDetectorType = DetectorTypes.Spc430,
+                DefaultDetectorType = DetectorTypes.Volumetric,
                 EncryptionKey = encryptionKey,
                 ListeningIPAddress = listeningIPAddress,
                 ListeningPort = (ushort)listeningPort,
@@ -154,24 +154,24 @@ namespace TORDABEX.SPC
 
                 if (fxml != null)
                 {
-                    // Areas whose MODE property equals "0" are the ones armed by Set. Unset
+                    // Areas whose MODE property equals "0" are the ones armed by ArmAll. DisarmAll
                     // targets every area with any other MODE value.
                     string cmdId = 0.ToString();
                     switch (cmd)
                     {
-                        case PanelCommands.Activate:
-                        case PanelCommands.Deactivate:
-                        case PanelCommands.GetStatus:
+                        case PanelCommands.SilenceAllBells:
+                        case PanelCommands.SetDateAndTime:
+                        case PanelCommands.ClearAllAlerts:
                             this._connection.SendCommand(fxml, fxml.User, fxml.Password);
                             break;
-                        case PanelCommands.Set:
+                        case PanelCommands.ArmAll:
                             foreach (KeyValuePair<int, ISPCItemData> areaDic in this._areas)
                             {
                                 if (areaDic.Value.Properties.ContainsKey("MODE") && areaDic.Value.Properties["MODE"].Equals(cmdId))
                                 {
                                     // Each ActArea call blocks for up to 3 s waiting for a status
                                     // reply, so Set on n matching areas can take about 3n seconds.
-                                    this.ActArea(areaDic.Key, AreaCommands.Arm, user, password, cmdIntrusion);
+                                    this.ActArea(areaDic.Key, AreaCommands.FullSet, user, password, cmdIntrusion);
                                     if (_areasErrorCommands != null && _areasErrorCommands.Count > 0)
                                     {
                                         if (errorCodes == null)
@@ -191,7 +191,7 @@ namespace TORDABEX.SPC
                                 }
                             }
                             break;
-                        case PanelCommands.Unset:
+                        case PanelCommands.DisarmAll:
                             foreach (KeyValuePair<int, ISPCItemData> areaDic in this._areas)
                             {
                                 if (areaDic.Value.Properties.ContainsKey("MODE") && !areaDic.Value.Properties["MODE"].Equals(cmdId))
@@ -200,10 +200,10 @@ namespace TORDABEX.SPC
                                 }
                             }
                             break;
-                        // Silence ignores the message built above. It force-arms the areas
+                        // ArmForced ignores the message built above. It force-arms the areas
                         // reported by the status of area 0.
-                        case PanelCommands.Silence:
-                            errorCodes = ActPanelForced(0, AreaCommands.GetIntrusionAreasStatus, user, password, cmdIntrusion);
+                        case PanelCommands.ArmForced:
+                            errorCodes = ActPanelForced(0, AreaCommands.ArmForced, user, password, cmdIntrusion);
                             break;
                         default:
                             this.onSendMessageToLog(true, string.Format("Command not supported {0}", cmd));
@@ -307,23 +307,23 @@ namespace TORDABEX.SPC
                     {
                         switch ((PanelCommands)cmdSel)
                         {
-                            case PanelCommands.Activate:
-                                cmdIntrusion = Intrusion.ConfigureSystem.ToString();
+                            case PanelCommands.SilenceAllBells:
+                                cmdIntrusion = Intrusion.CMD_SILENCE_ALL_BELLS.ToString();
                                 break;
-                            case PanelCommands.Set:
-                                cmdIntrusion = Intrusion.ArmAreas.ToString();
+                            case PanelCommands.ArmAll:
+                                cmdIntrusion = Intrusion.CMD_AREA_CHANGE_MODE.ToString();
                                 break;
-                            case PanelCommands.Unset:
-                                cmdIntrusion = Intrusion.ArmAreas.ToString();
+                            case PanelCommands.DisarmAll:
+                                cmdIntrusion = Intrusion.CMD_AREA_CHANGE_MODE.ToString();
                                 break;
-                            case PanelCommands.Deactivate:
-                                cmdIntrusion = TORDABEX.SPC.FleXML.Commands.System.SwitchOff.ToString();
+                            case PanelCommands.SetDateAndTime:
+                                cmdIntrusion = TORDABEX.SPC.FleXML.Commands.System.CMD_SET_CLOCK.ToString();
                                 break;
-                            case PanelCommands.GetStatus:
-                                cmdIntrusion = TORDABEX.SPC.FleXML.Commands.System.SwitchOn.ToString();
+                            case PanelCommands.ClearAllAlerts:
+                                cmdIntrusion = TORDABEX.SPC.FleXML.Commands.System.CMD_CLEAR_ALL_ALERTS.ToString();
                                 break;
-                            case PanelCommands.Silence:
-                                cmdIntrusion = Intrusion.GetIntrusionAreasStatus.ToString();
+                            case PanelCommands.ArmForced:
+                                cmdIntrusion = Intrusion.CMD_GET_AREA_CHANGE_MODE_STATUS.ToString();
                                 break;
                         }
                     }
@@ -416,10 +416,10 @@ namespace TORDABEX.SPC
                         {
                             switch((TORDABEX.SPC.FleXML.Commands.System)cmdSysSel)
                             {
-                                case TORDABEX.SPC.FleXML.Commands.System.SwitchOff:
+                                case TORDABEX.SPC.FleXML.Commands.System.CMD_SET_CLOCK:
                                     idCmdItem = idCmd.Value;
                                     break;
-                                case TORDABEX.SPC.FleXML.Commands.System.SwitchOn:
+                                case TORDABEX.SPC.FleXML.Commands.System.CMD_CLEAR_ALL_ALERTS:
                                     break;
                             }
                         }
@@ -434,15 +434,15 @@ namespace TORDABEX.SPC
                     {
                         switch ((TORDABEX.SPC.FleXML.Commands.Intrusion)cmdInSel)
                         {
-                            case TORDABEX.SPC.FleXML.Commands.Intrusion.ArmAreas:
+                            case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_AREA_CHANGE_MODE:
                                 idCmdItem = idCmd.Value;
                                 break;
                             // A status query sends a fixed area command of 3 instead of the
                             // caller's enum value.
-                            case TORDABEX.SPC.FleXML.Commands.Intrusion.GetIntrusionAreasStatus:
+                            case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_GET_AREA_CHANGE_MODE_STATUS:
                                 idCmdItem = 3;
                                 break;
-                            case TORDABEX.SPC.FleXML.Commands.Intrusion.ConfigureZone:
+                            case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_ZONE_CONTROL:
                                 idCmdItem = idCmd.Value;
                                 break;
                         }
@@ -453,7 +453,7 @@ namespace TORDABEX.SPC
                 {
                     var cmdOut = Enum.Parse(typeof(TORDABEX.SPC.FleXML.Commands.Output), cmdIntrusion);
 
-                    if(cmdOut is TORDABEX.SPC.FleXML.Commands.Output && ((TORDABEX.SPC.FleXML.Commands.Output)cmdOut) == TORDABEX.SPC.FleXML.Commands.Output.SetOutput)
+                    if(cmdOut is TORDABEX.SPC.FleXML.Commands.Output && ((TORDABEX.SPC.FleXML.Commands.Output)cmdOut) == TORDABEX.SPC.FleXML.Commands.Output.CMD_MG_CONTROL)
                     {
                         idCmdItem = idCmd.Value;
                     }
@@ -463,14 +463,14 @@ namespace TORDABEX.SPC
                 {
                     var cmdAlert = Enum.Parse(typeof(TORDABEX.SPC.FleXML.Commands.Alerts), cmdIntrusion);
 
-                    if (cmdAlert is TORDABEX.SPC.FleXML.Commands.Alerts && ((TORDABEX.SPC.FleXML.Commands.Alerts)cmdAlert) == TORDABEX.SPC.FleXML.Commands.Alerts.SetUserAlertState)
+                    if (cmdAlert is TORDABEX.SPC.FleXML.Commands.Alerts && ((TORDABEX.SPC.FleXML.Commands.Alerts)cmdAlert) == TORDABEX.SPC.FleXML.Commands.Alerts.CMD_ALERT_CONTROL)
                     {
                         idCmdItem = idCmd.Value;
                     }
                 }
 
                 // Attributes are added only for methods that set idCmdItem. Other methods, e.g.
-                // SwitchOn, go out with no ID attributes.
+                // CMD_CLEAR_ALL_ALERTS, go out with no ID attributes.
                 if (idCmdItem.HasValue && idCmdItem.HasValue)
                     ConfigureFleXMLMessageAttributes(cmdIntrusion, idPanelAreaZoneOutputAlert, idCmdItem.Value, checkCmdType, ref fxml);
             }
@@ -481,8 +481,8 @@ namespace TORDABEX.SPC
 
         /// <summary>
         /// Adds the ID and command attributes to fxml. The pair depends on the kind and method:
-        /// AREA_ID/AREA_COMMAND for area methods, ZONE_ID/CMD, MG_ID/CMD or ALERT_ID/CMD, and the
-        /// current time as PWD for SwitchOff.
+        /// AREA_ID/MODE for area methods, ZONE_ID/ACTION, MG_ID/ACTION or ALERT_ID/ACTION, and the
+        /// current time as TIME for CMD_SET_CLOCK.
         /// </summary>
         private void ConfigureFleXMLMessageAttributes(string cmdIntrusion, int idPanelAreaZoneOutputAlert, int idCmd, string cmdTypeName, ref FleXMLMessage fxml)
         {
@@ -518,11 +518,11 @@ namespace TORDABEX.SPC
                         {
                             switch ((TORDABEX.SPC.FleXML.Commands.System)cmdSysSel)
                             {
-                                case TORDABEX.SPC.FleXML.Commands.System.SwitchOff:
-                                    // SwitchOff carries the local time in the PWD attribute.
-                                    fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.PWD.ToString(), DateTime.Now);
+                                case TORDABEX.SPC.FleXML.Commands.System.CMD_SET_CLOCK:
+                                    // CMD_SET_CLOCK carries the local time in the TIME attribute.
+                                    fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.TIME.ToString(), DateTime.Now);
                                     break;
-                                case TORDABEX.SPC.FleXML.Commands.System.SwitchOn:
+                                case TORDABEX.SPC.FleXML.Commands.System.CMD_CLEAR_ALL_ALERTS:
                                     break;
                             }
                         }
@@ -537,14 +537,14 @@ namespace TORDABEX.SPC
                     {
                         switch ((TORDABEX.SPC.FleXML.Commands.Intrusion)cmdInSel)
                         {
-                            case TORDABEX.SPC.FleXML.Commands.Intrusion.GetIntrusionAreasStatus:
-                            case TORDABEX.SPC.FleXML.Commands.Intrusion.ArmAreas:
+                            case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_GET_AREA_CHANGE_MODE_STATUS:
+                            case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_AREA_CHANGE_MODE:
                                 fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.AREA_ID.ToString(), idPanelAreaZoneOutputAlert);
-                                fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.AREA_COMMAND.ToString(), idCmd);
+                                fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.MODE.ToString(), idCmd);
                                 break;
-                            case TORDABEX.SPC.FleXML.Commands.Intrusion.ConfigureZone:
+                            case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_ZONE_CONTROL:
                                 fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.ZONE_ID.ToString(), idPanelAreaZoneOutputAlert);
-                                fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.CMD.ToString(), idCmd);
+                                fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.ACTION.ToString(), idCmd);
                                 break;
                         }
                     }
@@ -554,10 +554,10 @@ namespace TORDABEX.SPC
                 {
                     var cmdOut = Enum.Parse(typeof(TORDABEX.SPC.FleXML.Commands.Output), cmdIntrusion);
 
-                    if (cmdOut is TORDABEX.SPC.FleXML.Commands.Output && ((TORDABEX.SPC.FleXML.Commands.Output)cmdOut) == TORDABEX.SPC.FleXML.Commands.Output.SetOutput)
+                    if (cmdOut is TORDABEX.SPC.FleXML.Commands.Output && ((TORDABEX.SPC.FleXML.Commands.Output)cmdOut) == TORDABEX.SPC.FleXML.Commands.Output.CMD_MG_CONTROL)
                     {
                         fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.MG_ID.ToString(), idPanelAreaZoneOutputAlert);
-                        fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.CMD.ToString(), idCmd);
+                        fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.ACTION.ToString(), idCmd);
                     }
                 }
 
@@ -565,10 +565,10 @@ namespace TORDABEX.SPC
                 {
                     var cmdAlert = Enum.Parse(typeof(TORDABEX.SPC.FleXML.Commands.Alerts), cmdIntrusion);
 
-                    if (cmdAlert is TORDABEX.SPC.FleXML.Commands.Alerts && ((TORDABEX.SPC.FleXML.Commands.Alerts)cmdAlert) == TORDABEX.SPC.FleXML.Commands.Alerts.SetUserAlertState)
+                    if (cmdAlert is TORDABEX.SPC.FleXML.Commands.Alerts && ((TORDABEX.SPC.FleXML.Commands.Alerts)cmdAlert) == TORDABEX.SPC.FleXML.Commands.Alerts.CMD_ALERT_CONTROL)
                     {
                         fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.ALERT_ID.ToString(), idPanelAreaZoneOutputAlert);
-                        fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.CMD.ToString(), idCmd);
+                        fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.ACTION.ToString(), idCmd);
                     }
                 }
             }
@@ -641,14 +641,14 @@ namespace TORDABEX.SPC
             {
                 // Reads the status of areaId (0 from ActPanel) to fill _areasForced. Each area
                 // found there is then force-armed in turn.
-                var t = Task<string>.Run(() => { return GetArmForced(SPCItemTypes.AREA, areaId, "AREA", null); });
+                var t = Task<string>.Run(() => { return GetArmForced(SPCItemTypes.Area, areaId, "AREA", null); });
 
                 bool ok = t.Wait(5000) && t.Result != "ERROR";
 
                 string reasonEntry = string.Empty;
                 string strReasonText = string.Empty;
 
-                string spcArmedToForceArea = Intrusion.ArmAreas.ToString();
+                string spcArmedToForceArea = Intrusion.CMD_AREA_CHANGE_MODE.ToString();
 
                 if (ok)
                 {
@@ -658,8 +658,8 @@ namespace TORDABEX.SPC
                         // replies that replace entries while this loop runs.
                         foreach (var area in _areasForced.Keys.ToList())
                         {
-                            spcArmedToForceArea = Intrusion.ArmAreas.ToString();
-                            errorCodesTemp = ActAreaForced(area, AreaCommands.Arm, user, password, spcArmedToForceArea);
+                            spcArmedToForceArea = Intrusion.CMD_AREA_CHANGE_MODE.ToString();
+                            errorCodesTemp = ActAreaForced(area, AreaCommands.FullSet, user, password, spcArmedToForceArea);
 
                             reasonEntry = string.Empty;
                             strReasonText = string.Empty;
@@ -732,13 +732,13 @@ namespace TORDABEX.SPC
             string spcForceArmEnable = string.Empty;
             string spcMsgAlert = string.Empty;
 
-            spcTurnOnAreaOrOutput = Intrusion.ArmAreas.ToString();
-            spcForceArmEnable = Intrusion.ConfigureZone.ToString();
-            spcMsgAlert = Alerts.SetUserAlertState.ToString();
+            spcTurnOnAreaOrOutput = Intrusion.CMD_AREA_CHANGE_MODE.ToString();
+            spcForceArmEnable = Intrusion.CMD_ZONE_CONTROL.ToString();
+            spcMsgAlert = Alerts.CMD_ALERT_CONTROL.ToString();
 
             try
             {
-                var t = Task<string>.Run(() => { return GetArmForced(SPCItemTypes.AREA, areaId, "AREA", null); });
+                var t = Task<string>.Run(() => { return GetArmForced(SPCItemTypes.Area, areaId, "AREA", null); });
 
                 bool ok = t.Wait(5000) && t.Result != "ERROR";
 
@@ -779,7 +779,7 @@ namespace TORDABEX.SPC
                             reasonsOutputs.Sort();                            
                             // Silencing covers every alert that is not isolated, inhibited or a
                             // status group, not only those tied to the reported outputs.
-                            List<SPCAlert> alertsAvailable = this._alerts.Where(q => !q.Value.Isolated && !q.Value.Inhibited && q.Value.GroupType != AlertGroupType.GetStatus).Select(u => u.Value).ToList();
+                            List<SPCAlert> alertsAvailable = this._alerts.Where(q => !q.Value.Isolated && !q.Value.Inhibited && q.Value.GroupType != AlertGroupType.Unknown).Select(u => u.Value).ToList();
 
                             int countEq = 0;
                             if (reasonsZonesCount > 0)
@@ -797,7 +797,7 @@ namespace TORDABEX.SPC
                                     foreach (var reason in reasonsZones)
                                     {
                                         idZone = reason - idAreaIni;
-                                        ActZone(idZone, ZoneCommands.ForceClose, user, password, spcForceArmEnable);
+                                        ActZone(idZone, ZoneCommands.Inhibit, user, password, spcForceArmEnable);
                                         // The 200 ms pauses space out commands on the single
                                         // connection.
                                         System.Threading.Thread.Sleep(200);
@@ -809,12 +809,12 @@ namespace TORDABEX.SPC
                                     // Output as message to silence
                                     foreach (var al in alertsAvailable)
                                     {
-                                        ActAlert(al, AlertCommands.SilenceAlert, user, password, spcMsgAlert);
+                                        ActAlert(al, AlertCommands.Inhibit, user, password, spcMsgAlert);
                                         System.Threading.Thread.Sleep(200);
                                     }
                                 }
 
-                                ActArea(areaId, AreaCommands.Arm, user, password, spcTurnOnAreaOrOutput);
+                                ActArea(areaId, AreaCommands.FullSet, user, password, spcTurnOnAreaOrOutput);
                                 System.Threading.Thread.Sleep(500);
                             }
                             else
@@ -866,7 +866,7 @@ namespace TORDABEX.SPC
                         else
                         {
                             // An area with no blocking reasons is armed directly.
-                            ActArea(areaId, AreaCommands.Arm, user, password, spcTurnOnAreaOrOutput);
+                            ActArea(areaId, AreaCommands.FullSet, user, password, spcTurnOnAreaOrOutput);
                             System.Threading.Thread.Sleep(500);
                         }
                     }
@@ -976,8 +976,8 @@ namespace TORDABEX.SPC
 
                 if (fxml != null)
                 {
-                    fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.GROUP_TYPE.ToString(), _spcAlert.Properties[SPCFleXMLMethodAttributes.GROUP_TYPE.ToString()]);
-                    fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.ID.ToString(), _spcAlert.Properties[SPCFleXMLMethodAttributes.ID.ToString()]);
+                    fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.ALERT_GROUP_TYPE.ToString(), _spcAlert.Properties[SPCFleXMLMethodAttributes.ALERT_GROUP_TYPE.ToString()]);
+                    fxml.AddCommandAttribute(SPCFleXMLMethodAttributes.ALERT_GROUP_ID.ToString(), _spcAlert.Properties[SPCFleXMLMethodAttributes.ALERT_GROUP_ID.ToString()]);
 
                     this._connection.SendCommand(fxml, fxml.User, fxml.Password);
                 }
@@ -1001,7 +1001,7 @@ namespace TORDABEX.SPC
         public void Start(IToOtherSystemSender eventSender)
         {
             SpcRet ret1 = EncryptionWrapper.ActivateFlexcEncryptionDll(str1, str2);
-            if (ret1 != SpcRet.Ok)
+            if (ret1 != SpcRet.RET_OK)
             {
                 this.onSendMessageToLog(true, string.Format("Panel {0}: Could not activate FlexEncryptionDll... Error ({1})", PanelId, ret1));
                 return;
@@ -1057,7 +1057,7 @@ namespace TORDABEX.SPC
             {
                 // 10000 and 10001 are used as this class's own IDs for connection loss and resume
                 // events.
-                var ev = new SPCEvent() { EV_ID = 10000, EV_DESC = SPCEventTranslator.GetEventName(SPCState.ConnectionLossing) };
+                var ev = new SPCEvent() { EV_ID = 10000, EV_DESC = SPCEventTranslator.GetEventName(SPCState.Panel_Disconnected) };
                 messagesToMilestone.Enqueue(ev);
                 eventsARE.Set();
             }
@@ -1104,7 +1104,7 @@ namespace TORDABEX.SPC
 
                 switch ((SPCFleXMLMethods)Enum.Parse(typeof(SPCFleXMLMethods), node.Name.ToString()))
                 {
-                    case SPCFleXMLMethods.LIST_AREAS:
+                    case SPCFleXMLMethods.REPLY_GET_AREA_STATUS:
                         {
                             var listAreas = this._areas;
                             if (listAreas.IsEmpty)
@@ -1133,11 +1133,12 @@ namespace TORDABEX.SPC
                             }
                             if (confirmConfig)
                             {
+                                RemoveNotListed(listAreas, node, "AREA_ID");
                                 configARE.Set();
                             }
                             else
                             {
-                                SPCReplyErrors result = SPCReplyErrors.RESULT_CODE_ERROR;
+                                SPCReplyErrors result = SPCReplyErrors.Generic;
                                 foreach (var att in node.Attributes())
                                 {
                                     // A RESULT value that is not a SPCReplyErrors name throws. The
@@ -1146,12 +1147,12 @@ namespace TORDABEX.SPC
                                     if (att.Name.LocalName.ToUpper() == "RESULT")
                                         result = (SPCReplyErrors)Enum.Parse(typeof(SPCReplyErrors), att.Value);
                                 }
-                                _lastErrorByCommand[SPCFleXMLMethods.LIST_AREAS] = result;
+                                _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_AREA_STATUS] = result;
                                 onSendMessageToLog(true, string.Format("Error getting areas configuration ({0}).", result));
                             }
                         }
                         break;
-                    case SPCFleXMLMethods.LIST_ZONES:
+                    case SPCFleXMLMethods.REPLY_GET_ZONE_STATUS:
                         {
                             var listZones = this._zones;
                             if (listZones.IsEmpty)
@@ -1176,22 +1177,23 @@ namespace TORDABEX.SPC
                             }
                             if (confirmConfig)
                             {
+                                RemoveNotListed(listZones, node, "ZONE_ID");
                                 configARE.Set();
                             }
                             else
                             {
-                                SPCReplyErrors result = SPCReplyErrors.RESULT_CODE_ERROR;
+                                SPCReplyErrors result = SPCReplyErrors.Generic;
                                 foreach (var att in node.Attributes())
                                 {
                                     if (att.Name.LocalName.ToUpper() == "RESULT")
                                         result = (SPCReplyErrors)Enum.Parse(typeof(SPCReplyErrors), att.Value);
                                 }
-                                _lastErrorByCommand[SPCFleXMLMethods.LIST_AREAS] = result;
+                                _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_AREA_STATUS] = result;
                                 onSendMessageToLog(true, string.Format("Error getting zones configuration ({0}).", result));
                             }
                         }
                         break;
-                    case SPCFleXMLMethods.LIST_OUTPUTS:
+                    case SPCFleXMLMethods.REPLY_GET_MG_STATUS:
                         {
                             var listOutputs = this._outputs;
                             if (listOutputs.IsEmpty)
@@ -1212,17 +1214,18 @@ namespace TORDABEX.SPC
                                 listOutputs.GetOrAdd(config.Id, config);
                             }
                             // Unlike areas and zones, outputs count as successful only on an
-                            // explicit RESULT_CODE_OK. An empty but successful list still releases
+                            // explicit OK. An empty but successful list still releases
                             // GetConfig.
-                            SPCReplyErrors result = SPCReplyErrors.RESULT_CODE_ERROR;
+                            SPCReplyErrors result = SPCReplyErrors.Generic;
                             foreach (var att in node.Attributes())
                             {
                                 if (att.Name.LocalName.ToUpper() == "RESULT")
                                     result = (SPCReplyErrors)Enum.Parse(typeof(SPCReplyErrors), att.Value);
                             }
-                            _lastErrorByCommand[SPCFleXMLMethods.LIST_AREAS] = result;
-                            if (result == SPCReplyErrors.RESULT_CODE_OK)
+                            _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_AREA_STATUS] = result;
+                            if (result == SPCReplyErrors.OK)
                             {
+                                RemoveNotListed(listOutputs, node, "MG_ID");
                                 configARE.Set();
                             }
                             else
@@ -1233,10 +1236,12 @@ namespace TORDABEX.SPC
                         break;
                     // UpdateConfiguration is invoked without a null check, so a subscriber must
                     // exist before updates arrive.
-                    case SPCFleXMLMethods.IntrUpdates:
+                    case SPCFleXMLMethods.REPLY_SILENCE_ALL_BELLS:
+                    case SPCFleXMLMethods.REPLY_SET_CLOCK:
+                    case SPCFleXMLMethods.REPLY_CLEAR_ALL_ALERTS:
                         UpdateConfiguration(this.PanelId);
                         break;
-                    case SPCFleXMLMethods.LIST_ALERTS:
+                    case SPCFleXMLMethods.REPLY_GET_ALERT_STATUS:
                         {
                             string msg = "";
 
@@ -1269,7 +1274,7 @@ namespace TORDABEX.SPC
                         }
                         break;
 
-                    case SPCFleXMLMethods.INTRUSION:
+                    case SPCFleXMLMethods.REPLY_AREA_CHANGE_MODE:
                         if(node.Attributes().Any(x => x.Name.LocalName == "CMD_RESULT") && node.Attribute("CMD_RESULT").Value == "ERROR")
                         {
                             this.onSendMessageToLog(true, node.ToString());
@@ -1315,13 +1320,13 @@ namespace TORDABEX.SPC
                             }
                         }
                         break;
-                    case SPCFleXMLMethods.OUTPUT:
+                    case SPCFleXMLMethods.REPLY_MG_CONTROL:
                         if (node.Attributes().Any(x => x.Name.LocalName == "CMD_RESULT") && node.Attribute("CMD_RESULT").Value == "ERROR")
                         {
                             this.onSendMessageToLog(true, node.ToString());
                         }
                         break;
-                    case SPCFleXMLMethods.GET_INTRUSION_AREAS_STATUS:
+                    case SPCFleXMLMethods.REPLY_GET_AREA_CHANGE_MODE_STATUS:
                         // Entries are replaced, not merged, so each area's REASON_ properties
                         // reflect only the latest status reply.
                         var listAreasFornced = this._areasForced;
@@ -1342,7 +1347,7 @@ namespace TORDABEX.SPC
                         // is waiting first.
                         this.configAreaArmedARE.Set();
                         break;
-                    case SPCFleXMLMethods.ALERT:
+                    case SPCFleXMLMethods.REPLY_ALERT_CONTROL:
                         if (node.Attributes().Any(x => x.Name.LocalName == "CMD_RESULT") && node.Attribute("CMD_RESULT").Value == "ERROR")
                         {
                             this.onSendMessageToLog(true, node.ToString());
@@ -1358,7 +1363,7 @@ namespace TORDABEX.SPC
                             }
                         }
                         break;
-                    case SPCFleXMLMethods.SYSTEM:
+                    case SPCFleXMLMethods.REPLY_ZONE_CONTROL:
                         if (node.Attributes().Any(x => x.Name.LocalName == "CMD_RESULT") && node.Attribute("CMD_RESULT").Value == "ERROR")
                         {
                             this.onSendMessageToLog(true, node.ToString());
@@ -1433,7 +1438,7 @@ namespace TORDABEX.SPC
 
             if (!this.Connected)
             {
-                var ev = new SPCEvent() { EV_ID = 10001, EV_DESC = SPCEventTranslator.GetEventName(SPCState.ConnectionResumed) };
+                var ev = new SPCEvent() { EV_ID = 10001, EV_DESC = SPCEventTranslator.GetEventName(SPCState.Panel_Connected) };
                 messagesToMilestone.Enqueue(ev);
                 eventsARE.Set();
                 this.Connected = true;
@@ -1445,6 +1450,16 @@ namespace TORDABEX.SPC
                 ConnectionEstablished(this.PanelId);
             else
                 UpdateConfiguration(this.PanelId);
+        }
+
+        /// <summary>
+        /// Drops the items that a successful status reply no longer lists.
+        /// </summary>
+        private static void RemoveNotListed(ConcurrentDictionary<int, ISPCItemData> items, XElement reply, string idAttribute)
+        {
+            var listed = reply.Descendants().Select(el => (int?)el.Attribute(idAttribute)).ToList();
+            foreach (int id in items.Keys.Where(k => !listed.Contains(k)).ToList())
+                items.TryRemove(id, out _);
         }
 
         /// <summary>
@@ -1496,7 +1511,7 @@ namespace TORDABEX.SPC
             {
                 if (getAreas)
                 {
-                    var taskAreas = Task<string>.Run(() => { return GetConfig(SPCItemTypes.AREA, "AREA", null); });
+                    var taskAreas = Task<string>.Run(() => { return GetConfig(SPCItemTypes.Area, "AREA", null); });
 
                     ok1 = taskAreas.Wait(5000) && taskAreas.Result != "ERROR";
 
@@ -1518,7 +1533,7 @@ namespace TORDABEX.SPC
                 // panel is configured, each step runs regardless of the one before.
                 if (getZones && (IsConfigured | ok1))
                 {
-                    var taskZones = Task<string>.Run(() => { return GetConfig(SPCItemTypes.ZONE, "ZONE", null); });
+                    var taskZones = Task<string>.Run(() => { return GetConfig(SPCItemTypes.Zone, "ZONE", null); });
                     ok2 = taskZones.Wait(5000) && taskZones.Result != "ERROR";
                     if (ok2)
                     {
@@ -1538,7 +1553,7 @@ namespace TORDABEX.SPC
                 // IsConfigured false, ok2 stays false and outputs are skipped.
                 if (getOutputs && (IsConfigured | ok2))
                 {
-                    var taskOutputs = Task<string>.Run(() => { return GetConfig(SPCItemTypes.OUTPUT, "MG", null); });
+                    var taskOutputs = Task<string>.Run(() => { return GetConfig(SPCItemTypes.Output, "MG", null); });
                     ok3 = taskOutputs.Wait(5000) && taskOutputs.Result != "ERROR";
                     if (ok3)
                     {
@@ -1572,19 +1587,19 @@ namespace TORDABEX.SPC
                 this.IsConfigured = ok1 & ok2 & ok3;
                 if (!IsConfigured)
                 {
-                    var ErrorCode = SPCReplyErrors.RESULT_CODE_ERROR;
+                    var ErrorCode = SPCReplyErrors.Generic;
                     string CustomTag = "Unknown";
-                    // The error reported is the last recorded LIST_AREAS code, else LIST_ZONES,
+                    // The error reported is the last recorded REPLY_GET_AREA_STATUS code, else REPLY_GET_ZONE_STATUS,
                     // else a generic error with the tag "Unknown".
-                    if (_lastErrorByCommand.ContainsKey(SPCFleXMLMethods.LIST_AREAS))
+                    if (_lastErrorByCommand.ContainsKey(SPCFleXMLMethods.REPLY_GET_AREA_STATUS))
                     {
-                        ErrorCode = _lastErrorByCommand[SPCFleXMLMethods.LIST_AREAS];
-                        CustomTag = GetCustomTagFromErrorCode(SPCFleXMLMethods.LIST_AREAS, ErrorCode);
+                        ErrorCode = _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_AREA_STATUS];
+                        CustomTag = GetCustomTagFromErrorCode(SPCFleXMLMethods.REPLY_GET_AREA_STATUS, ErrorCode);
                     }
-                    else if(_lastErrorByCommand.ContainsKey(SPCFleXMLMethods.LIST_ZONES))
+                    else if(_lastErrorByCommand.ContainsKey(SPCFleXMLMethods.REPLY_GET_ZONE_STATUS))
                     {
-                        ErrorCode = _lastErrorByCommand[SPCFleXMLMethods.LIST_ZONES];
-                        CustomTag = GetCustomTagFromErrorCode(SPCFleXMLMethods.LIST_ZONES, ErrorCode);
+                        ErrorCode = _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_ZONE_STATUS];
+                        CustomTag = GetCustomTagFromErrorCode(SPCFleXMLMethods.REPLY_GET_ZONE_STATUS, ErrorCode);
                     }                    
                     // The failure is queued for the video management system like any panel event.
                     // The method then returns null instead of a partial configuration.
@@ -1620,12 +1635,12 @@ namespace TORDABEX.SPC
 
             string spcCmd = string.Empty;
 
-            if(type == SPCItemTypes.AREA)
-                spcCmd = Intrusion.GetAreasStatus.ToString();
-            else if (type == SPCItemTypes.ZONE)
-                spcCmd = Intrusion.GetZonesStatus.ToString();
-            else if (type == SPCItemTypes.OUTPUT)
-                spcCmd = TORDABEX.SPC.FleXML.Commands.Output.GetOutputDetails.ToString();
+            if(type == SPCItemTypes.Area)
+                spcCmd = Intrusion.CMD_GET_AREA_STATUS.ToString();
+            else if (type == SPCItemTypes.Zone)
+                spcCmd = Intrusion.CMD_GET_ZONE_STATUS.ToString();
+            else if (type == SPCItemTypes.Output)
+                spcCmd = TORDABEX.SPC.FleXML.Commands.Output.CMD_GET_MG_STATUS.ToString();
             else return "ERROR";
 
             // The command is always sent with the management credentials. An ID attribute of 0 is
@@ -1645,13 +1660,13 @@ namespace TORDABEX.SPC
 
             switch (type)
             {
-                case SPCItemTypes.AREA:
+                case SPCItemTypes.Area:
                     ret = GetStringsFromConcurrentDictionary(_areas);
                     break;
-                case SPCItemTypes.ZONE:
+                case SPCItemTypes.Zone:
                     ret = GetStringsFromConcurrentDictionary(_zones);
                     break;
-                case SPCItemTypes.OUTPUT:
+                case SPCItemTypes.Output:
                     ret = GetStringsFromConcurrentDictionary(_outputs);
                     break;
             }
@@ -1671,7 +1686,7 @@ namespace TORDABEX.SPC
             
             var t = Task.Factory.StartNew(() =>
             {
-                var taskAreas = Task<string>.Run(() => { return GetArmForced(SPCItemTypes.AREA, idArea, "AREA", null); });
+                var taskAreas = Task<string>.Run(() => { return GetArmForced(SPCItemTypes.Area, idArea, "AREA", null); });
 
                 ok1 = taskAreas.Wait(5000) && taskAreas.Result != "ERROR";
 
@@ -1707,19 +1722,19 @@ namespace TORDABEX.SPC
         {
             string ret = "";
 
-            if (type != SPCItemTypes.AREA)
+            if (type != SPCItemTypes.Area)
                 return "ERROR";
 
             // The user and password are empty, so ConfigureFleXMLMessage falls back to the
             // management credentials. When it returns null nothing is sent, and the wait below
             // then times out to "ERROR".
-            FleXMLMessage fxml = ConfigureFleXMLMessage(AreaCommands.GetIntrusionAreasStatus, idArea, "", "", Intrusion.GetIntrusionAreasStatus.ToString());
+            FleXMLMessage fxml = ConfigureFleXMLMessage(AreaCommands.ArmForced, idArea, "", "", Intrusion.CMD_GET_AREA_CHANGE_MODE_STATUS.ToString());
 
             if (fxml != null)
                 this._connection.SendCommand(fxml, fxml.User, fxml.Password);
 
             // configAreaArmedARE is also waited on by ActArea. Only one of the two waiters is
-            // released per GET_INTRUSION_AREAS_STATUS reply.
+            // released per REPLY_GET_AREA_CHANGE_MODE_STATUS reply.
             if (!configAreaArmedARE.WaitOne(3000))
             {
                 return "ERROR";
@@ -1727,7 +1742,7 @@ namespace TORDABEX.SPC
 
             switch (type)
             {
-                case SPCItemTypes.AREA:
+                case SPCItemTypes.Area:
                     ret = GetStringsFromConcurrentDictionary(_areasForced);
                     break;
             }
@@ -1748,7 +1763,7 @@ namespace TORDABEX.SPC
             // event carries the alerts as they were before the refresh.
             ret.Alerts = new Dictionary<string, SPCAlert>(this._alerts);
 
-            FleXMLMessage fxml = new FleXMLMessage(TORDABEX.SPC.FleXML.Commands.Alerts.GetAllUserAlertStatus.ToString(), ManagementUser, ManagementPassword);
+            FleXMLMessage fxml = new FleXMLMessage(TORDABEX.SPC.FleXML.Commands.Alerts.CMD_GET_ALERT_STATUS.ToString(), ManagementUser, ManagementPassword);
             fxml.AddCommandAttribute("CHECK_ALARMS", 1);
             fxml.AddCommandAttribute("CHECK_ALERTS", 1);
             fxml.AddCommandAttribute("CHECK_ACTUATIONS", 1);

@@ -318,6 +318,15 @@ namespace TORDABEX.SPC.FlexC.Connection
                     bytesRead = handler.EndReceive(ar);
                 }
 
+                if (bytesRead == 0)
+                {
+                    // The panel closed the connection: stop receiving on it and tell the owner.
+                    continueReceiving = false;
+                    receivingMRE.Set();
+                    this.ConnectionClosed.Invoke(null);
+                    return;
+                }
+
                 if (first && stateObj.buffer[0] != 0x46)
                 {
                     receivingMRE.Set();

@@ -104,9 +104,9 @@ namespace SPCMonitor.Admin
 			// Base properties
 			this.textBoxName.Text = item.Name;
 			// Specific properties
-			this.tbListeningIpAddress.Text = item.GetProperty(SPCSettingsKey.ListeningIPAddress);
-			this.tbPort.Text = item.GetProperty(SPCSettingsKey.ListeningPort);
-			this.tbUser.Text = item.GetProperty(SPCSettingsKey.ManagementUserName);
+			this.tbListeningIpAddress.Text = item.GetProperty(SPCSettingsKey.LocalIP);
+			this.tbPort.Text = item.GetProperty(SPCSettingsKey.LocalPort);
+			this.tbUser.Text = item.GetProperty(SPCSettingsKey.ManagementUser);
 			this.tbPassword.Text = item.GetProperty(SPCSettingsKey.ManagementPassword);
 			this.tbEncryptionKey.Text = item.GetProperty(SPCSettingsKey.EncryptionKey);
 			this.chkEnable.Checked = item.Enabled;
@@ -125,21 +125,21 @@ namespace SPCMonitor.Admin
             else
                 nudKeypads.Value = 0;
 
-            if (item.Properties.ContainsKey(SPCSettingsKey.GenerateInhibitedEvents.ToString()))
+            if (item.Properties.ContainsKey(SPCSettingsKey.EventsOnInhibitedAlerts.ToString()))
             {
                 // UpdateItem stores bool.ToString(), which gives "True" or "False", so the value
                 // is lower-cased before comparing. A stored key that is missing leaves the box
                 // checked, so event generation is on by default.
-                cbInhibitedAlerts.Checked = item.GetProperty(SPCSettingsKey.GenerateInhibitedEvents).ToLower() == "true";
+                cbInhibitedAlerts.Checked = item.GetProperty(SPCSettingsKey.EventsOnInhibitedAlerts).ToLower() == "true";
             }
             else
             {
                 cbInhibitedAlerts.Checked = true;
             }
 
-            if (item.Properties.ContainsKey(SPCSettingsKey.GenerateIsolatedEvents.ToString()))
+            if (item.Properties.ContainsKey(SPCSettingsKey.EventsOnIsolatedAlerts.ToString()))
             {
-                cbIsolatedAlerts.Checked = item.GetProperty(SPCSettingsKey.GenerateIsolatedEvents).ToLower() == "true";
+                cbIsolatedAlerts.Checked = item.GetProperty(SPCSettingsKey.EventsOnIsolatedAlerts).ToLower() == "true";
             }
             else
             {
@@ -156,17 +156,17 @@ namespace SPCMonitor.Admin
 			//Base properties
 			item.Name = this.DisplayName;
 			//Specific properties
-			item.SetProperty(SPCSettingsKey.ListeningIPAddress, this.tbListeningIpAddress.Text);
-			item.SetProperty(SPCSettingsKey.ListeningPort, this.tbPort.Text);
-			item.SetProperty(SPCSettingsKey.ManagementUserName, this.tbUser.Text);
+			item.SetProperty(SPCSettingsKey.LocalIP, this.tbListeningIpAddress.Text);
+			item.SetProperty(SPCSettingsKey.LocalPort, this.tbPort.Text);
+			item.SetProperty(SPCSettingsKey.ManagementUser, this.tbUser.Text);
 			item.SetProperty(SPCSettingsKey.ManagementPassword, this.tbPassword.Text);
 			item.SetProperty(SPCSettingsKey.EncryptionKey, this.tbEncryptionKey.Text);
-			item.SetProperty(SPCSettingsKey.PanelIPAddress, this.tbPort.Text);
+			item.SetProperty(SPCSettingsKey.PanelId, this.tbPort.Text);
 			item.Enabled = this.chkEnable.Checked;
             item.SetProperty(SPCSettingsKey.NumberOfExpanders, nudExpanders.Value.ToString());
             item.SetProperty(SPCSettingsKey.NumberOfKeypads, nudKeypads.Value.ToString());
-			item.SetProperty(SPCSettingsKey.GenerateInhibitedEvents, cbInhibitedAlerts.Checked.ToString());
-			item.SetProperty(SPCSettingsKey.GenerateIsolatedEvents, cbIsolatedAlerts.Checked.ToString());
+			item.SetProperty(SPCSettingsKey.EventsOnInhibitedAlerts, cbInhibitedAlerts.Checked.ToString());
+			item.SetProperty(SPCSettingsKey.EventsOnIsolatedAlerts, cbIsolatedAlerts.Checked.ToString());
 		}
 
 		/// <summary>
@@ -293,10 +293,10 @@ namespace SPCMonitor.Admin
                                                                         .Where(it => it.FQID.ObjectId.ToString() != tbItemFQID.Text)
                                                                         .ToList();
                 //Check if port and ipaddress are duplicated
-                var theSamePortExists = panelsSPC.Where(q =>    q.Properties.ContainsKey(SPCSettingsKey.ListeningIPAddress.ToString()) &&
-                    q.Properties.ContainsKey(SPCSettingsKey.ListeningPort.ToString()) &&
-                    q.Properties[SPCSettingsKey.ListeningIPAddress.ToString()].Equals(tbListeningIpAddress.Text) &&
-                    q.Properties[SPCSettingsKey.ListeningPort.ToString()].Equals(tbPort.Text)).Count() > 0;
+                var theSamePortExists = panelsSPC.Where(q =>    q.Properties.ContainsKey(SPCSettingsKey.LocalIP.ToString()) &&
+                    q.Properties.ContainsKey(SPCSettingsKey.LocalPort.ToString()) &&
+                    q.Properties[SPCSettingsKey.LocalIP.ToString()].Equals(tbListeningIpAddress.Text) &&
+                    q.Properties[SPCSettingsKey.LocalPort.ToString()].Equals(tbPort.Text)).Count() > 0;
 
                 // The check runs only when tbItemFQID is filled, that is, after FillContent.
                 // Another panel conflicts only when both its stored IP and port equal the entered

@@ -6,17 +6,13 @@ using System.Linq;
 using VideoOS.Platform;
 using VideoOS.Platform.Background;
 using VideoOS.Platform.Data;
-using VideoOS.Platform.Util;
 
 using TORDABEX.Utils;
 using TORDABEX.SPC.Common.Definitions;
 using TORDABEX.SPC.Common.Config;
 using TORDABEX.SPC.Common.Config.Settings;
 using TORDABEX.SPC.Common.Entities;
-using TORDABEX.SPC.Common.Config.Helper;
 using TORDABEX.SPC.Common.Commands;
-using TORDABEX.SPC.Common.IPC;
-using VideoOS.Platform.UI;
 using System.Windows.Controls;
 using VideoOS.Platform.Admin;
 
@@ -70,7 +66,7 @@ namespace SPCMonitor.Background
             {
                 Item item = existingItems[i];
 
-                int? itemIdInt = item.GetPropertyAsInt(SPCSettingsKey.Id);
+                int? itemIdInt = item.GetPropertyAsInt(SPCSettingsKey.Area_Zone_Output_Id);
                 if (itemIdInt.HasValue)
                 {
                     if (!newItems.Keys.Contains(itemIdInt.Value))
@@ -83,7 +79,7 @@ namespace SPCMonitor.Background
                     }
                 }
                 else
-                    Logger.LogError(typeof(BGHelper), $"[{LOCATION}]: Item {item.Name} does not have property {SPCSettingsKey.Id}.");
+                    Logger.LogError(typeof(BGHelper), $"[{LOCATION}]: Item {item.Name} does not have property {SPCSettingsKey.Area_Zone_Output_Id}.");
             }
         }
 
@@ -116,13 +112,13 @@ namespace SPCMonitor.Background
                             AreaStatus responseAreaStatus = (AreaStatus)responseStatus;
                             switch (responseAreaStatus)
                             {
-                                case AreaStatus.Unset:
+                                case AreaStatus.Area_Unset:
                                     return SPCCommonDefinitions.Icons.Area_Unset;
-                                case AreaStatus.SetA:
+                                case AreaStatus.Area_SetA:
                                     return SPCCommonDefinitions.Icons.Area_Partset_A;
-                                case AreaStatus.SetB:
+                                case AreaStatus.Area_SetB:
                                     return SPCCommonDefinitions.Icons.Area_Partset_B;
-                                case AreaStatus.FullSet:
+                                case AreaStatus.Area_FullySet:
                                     return SPCCommonDefinitions.Icons.Area_Fullset;
                                 default:
                                     break;
@@ -144,7 +140,7 @@ namespace SPCMonitor.Background
                     // this test runs before any status parsing.
                     if (Check_Property_LogicInput(value))
                     {
-                        SPCIconManager.ChangeIconStatus(item, SPCState.Removed, type);
+                        SPCIconManager.ChangeIconStatus(item, SPCState.Zone_Disabled, type);
                         defaultIconKey = item.MapIconKey;
                         return defaultIconKey;
                     }
@@ -163,10 +159,10 @@ namespace SPCMonitor.Background
                             if (item.Properties.ContainsKey("AREA_ID") && areas.Any(x => x.Properties["AREA_ID"] == item.Properties["AREA_ID"]))
                             {
                                 areaItem = areas.First(x => x.Properties["AREA_ID"] == item.Properties["AREA_ID"]);
-                                // Any MODE other than the string form of AreaStatus.Unset counts
+                                // Any MODE other than the string form of AreaStatus.Area_Unset counts
                                 // as armed. This includes values that are not defined AreaStatus
                                 // members. An area without MODE counts as disarmed.
-                                if (areaItem.Properties.ContainsKey("MODE") && (areaItem.Properties["MODE"] != ((int)AreaStatus.Unset).ToString()))
+                                if (areaItem.Properties.ContainsKey("MODE") && (areaItem.Properties["MODE"] != ((int)AreaStatus.Area_Unset).ToString()))
                                     areaIsArmed = true;
                             }
 
@@ -187,11 +183,11 @@ namespace SPCMonitor.Background
                 if (kind == SPCCommonDefinitions.SPCOutputKind)
                 {
                     // Check If it is a logical output
-                    if (!item.Properties.ContainsKey(SPCSettingsKey.OutputType.ToString()) || (item.Properties.ContainsKey(SPCSettingsKey.OutputType.ToString()) && item.Properties[SPCSettingsKey.OutputType.ToString()] == "true"))
+                    if (!item.Properties.ContainsKey(SPCSettingsKey.XBusItemOutputDisconnected.ToString()) || (item.Properties.ContainsKey(SPCSettingsKey.XBusItemOutputDisconnected.ToString()) && item.Properties[SPCSettingsKey.XBusItemOutputDisconnected.ToString()] == "true"))
                     {
                         return SPCCommonDefinitions.Icons.Output_Unknown;
                     }
-                    else if (item.Properties.ContainsKey(SPCSettingsKey.OutputType.ToString()) && item.Properties[SPCSettingsKey.OutputType.ToString()] == "false" && value.Properties.ContainsKey("STATE") && int.TryParse(value.Properties["STATE"], out responseStatus) && Enum.IsDefined(typeof(OutputState), responseStatus))
+                    else if (item.Properties.ContainsKey(SPCSettingsKey.XBusItemOutputDisconnected.ToString()) && item.Properties[SPCSettingsKey.XBusItemOutputDisconnected.ToString()] == "false" && value.Properties.ContainsKey("STATE") && int.TryParse(value.Properties["STATE"], out responseStatus) && Enum.IsDefined(typeof(OutputState), responseStatus))
                     {
                         OutputState responseOutputState = (OutputState)responseStatus;
                         switch (responseOutputState)
@@ -220,21 +216,21 @@ namespace SPCMonitor.Background
                     }
                     else if (item.Enabled)
                     {
-                        SPCIconManager.ChangeIconStatus(item, SPCState.ExpanderIdle, SPCItemTypes.Expander);
+                        SPCIconManager.ChangeIconStatus(item, SPCState.Expander_Idle, SPCItemTypes.Expander);
                     }
 
                     // ==== Get zone list
                     string zoneList = string.Empty;
                     string outputList = string.Empty;
-                    if (value.Properties.ContainsKey(SPCSettingsKey.InputZoneList.ToString()))
+                    if (value.Properties.ContainsKey(SPCSettingsKey.XBusItemZonesAssigned.ToString()))
                     {
-                        if (!string.IsNullOrEmpty(value.Properties[SPCSettingsKey.InputZoneList.ToString()]))
-                            zoneList = value.Properties[SPCSettingsKey.InputZoneList.ToString()];
+                        if (!string.IsNullOrEmpty(value.Properties[SPCSettingsKey.XBusItemZonesAssigned.ToString()]))
+                            zoneList = value.Properties[SPCSettingsKey.XBusItemZonesAssigned.ToString()];
                     }
-                    if (value.Properties.ContainsKey(SPCSettingsKey.OutputList.ToString()))
+                    if (value.Properties.ContainsKey(SPCSettingsKey.XBusItemOutputsAssigned.ToString()))
                     {
-                        if (!string.IsNullOrEmpty(value.Properties[SPCSettingsKey.OutputList.ToString()]))
-                            outputList = value.Properties[SPCSettingsKey.OutputList.ToString()];
+                        if (!string.IsNullOrEmpty(value.Properties[SPCSettingsKey.XBusItemOutputsAssigned.ToString()]))
+                            outputList = value.Properties[SPCSettingsKey.XBusItemOutputsAssigned.ToString()];
                     }
 
                     // Check zone list
@@ -259,7 +255,7 @@ namespace SPCMonitor.Background
                                 {
                                     foreach (var zone in zones)
                                     {
-                                        string zid = SPCExtensions.GetProperty(zone, SPCSettingsKey.Id);
+                                        string zid = SPCExtensions.GetProperty(zone, SPCSettingsKey.Area_Zone_Output_Id);
                                         if (!string.IsNullOrEmpty(id))
                                         {
                                             if (zid.Equals(id))
@@ -306,12 +302,12 @@ namespace SPCMonitor.Background
                             {
                                 // If a configured item has no Id property, zid is null and Equals
                                 // throws. The outer catch then turns that into defaultIconKey.
-                                string zid = SPCExtensions.GetProperty(output, SPCSettingsKey.Id);
+                                string zid = SPCExtensions.GetProperty(output, SPCSettingsKey.Area_Zone_Output_Id);
                                 if (!string.IsNullOrEmpty(id))
                                 {
                                     if (zid.Equals(id))
                                     {
-                                        SPCIconManager.ChangeIconStatus(output, SPCState.OutputUnknown, SPCItemTypes.Output);
+                                        SPCIconManager.ChangeIconStatus(output, SPCState.Output_Unknown, SPCItemTypes.Output);
                                         defaultIconKey = output.MapIconKey;
                                         return defaultIconKey;
                                     }
@@ -353,14 +349,14 @@ namespace SPCMonitor.Background
                 {
                     switch (responseStatus)
                     {
-                        case (int)SPCProcState.Open:
-                            responseProcState = SPCProcState.Open;
+                        case (int)SPCProcState.Actuated:
+                            responseProcState = SPCProcState.Actuated;
                             break;
                         case (int)SPCProcState.Tamper:
                             responseProcState = SPCProcState.Tamper;
                             break;
-                        case (int)SPCProcState.Short:
-                            responseProcState = SPCProcState.Short;
+                        case (int)SPCProcState.Normal:
+                            responseProcState = SPCProcState.Normal;
                             break;
                         default:
                             return null;
@@ -398,10 +394,10 @@ namespace SPCMonitor.Background
             try
             {
                 if (!_item.Enabled)
-                    return SPCState.Disabled;
+                    return SPCState.Zone_Disabled;
 
                 if (Check_Property_LogicInput(_value))
-                    return SPCState.Removed;
+                    return SPCState.Zone_Disabled;
 
                 SPCProcState? procState = GetProcState(_value);
 
@@ -409,46 +405,41 @@ namespace SPCMonitor.Background
                 {
                     switch (st)
                     {
-                        case ZoneStatusAsGetStatusCommand.Secured:
-                        case ZoneStatusAsGetStatusCommand.WalkTestSecured:
+                        case ZoneStatusAsGetStatusCommand.Zone_OK:
                             // When the area is armed, a secured zone shows Secured. When it is
-                            // disarmed, PROC_STATE selects the state through this fixed mapping:
-                            // Open→Tamper, Tamper→Short, Short→Open.
+                            // disarmed, PROC_STATE selects the state of the same meaning:
+                            // Actuated→Open, Tamper→Tamper, Normal→Unset (standby).
                             if (_areaIsArmed)
-                                return SPCState.Secured;
+                                return SPCState.Zone_Set;
                             else
                             {
                                 if (procState.HasValue)
                                 {
                                     switch (procState.GetValueOrDefault())
                                     {
-                                        case SPCProcState.Open:
-                                            return SPCState.Tamper;
+                                        case SPCProcState.Actuated:
+                                            return SPCState.Zone_Open;
 
                                         case SPCProcState.Tamper:
-                                            return SPCState.Short;
+                                            return SPCState.Zone_Tamper;
 
-                                        case SPCProcState.Short:
-                                            return SPCState.Open;
+                                        case SPCProcState.Normal:
+                                            return SPCState.Zone_Unset;
                                     }
                                 }
                                 return null;
                             }
-                        case ZoneStatusAsGetStatusCommand.Unsealed:
-                        case ZoneStatusAsGetStatusCommand.WalkTestUnsealed:
-                            return SPCState.ObstructionAlarm;
+                        case ZoneStatusAsGetStatusCommand.Zone_Trouble:
+                            return SPCState.Zone_Trouble;
 
-                        case ZoneStatusAsGetStatusCommand.Alarm:
-                        case ZoneStatusAsGetStatusCommand.WalkTestAlarm:
-                            return SPCState.Alarm;
+                        case ZoneStatusAsGetStatusCommand.Zone_Alarm:
+                            return SPCState.Zone_Alarm;
 
-                        case ZoneStatusAsGetStatusCommand.WasActivated:
-                        case ZoneStatusAsGetStatusCommand.WasActivatedWalkTest:
-                            return SPCState.Open;
+                        case ZoneStatusAsGetStatusCommand.Zone_PostAlarm:
+                            return SPCState.Zone_Open;
 
-                        case ZoneStatusAsGetStatusCommand.NoResponse:
-                        case ZoneStatusAsGetStatusCommand.NoResponseWalkTest:
-                            return SPCState.Offline;
+                        case ZoneStatusAsGetStatusCommand.Zone_Masked:
+                            return SPCState.Zone_Unknown;
                         default:
                             break;
                     }
@@ -481,7 +472,7 @@ namespace SPCMonitor.Background
             // Either case aborts the whole save.
             foreach (Item existingItem in existingItems)
             {
-                existingItemsIdMap.Add(existingItem.GetProperty(SPCSettingsKey.Id), existingItem);
+                existingItemsIdMap.Add(existingItem.GetProperty(SPCSettingsKey.Area_Zone_Output_Id), existingItem);
             }
 
             foreach (KeyValuePair<int, ISPCItemData> newConfigItem in newConfigItems)
@@ -519,7 +510,7 @@ namespace SPCMonitor.Background
                     }
                 }
                 // Runs after the properties are copied, because GetIconKeyFromStatus reads item
-                // properties such as DetectorType, AREA_ID and OutputType from the item itself.
+                // properties such as DetectorType, AREA_ID and XBusItemOutputDisconnected from the item itself.
                 newItem.MapIconKey = GetIconKeyFromStatus(newItem, newConfigItem.Value, defaultIconKey);
                 Configuration.Instance.SaveItemConfiguration(SPCCommonDefinitions.PluginId, newItem);
                 SecurityAccess.RegisterItem(newItem);
@@ -538,7 +529,7 @@ namespace SPCMonitor.Background
             {
                 // Every existing item needs an Id that parses as an int and is unique. A missing,
                 // non-numeric or duplicate Id throws out of this method.
-                existingItemsIdMap.Add(int.Parse(existingItem.GetProperty(SPCSettingsKey.Id)), existingItem);
+                existingItemsIdMap.Add(int.Parse(existingItem.GetProperty(SPCSettingsKey.Area_Zone_Output_Id)), existingItem);
             }
 
             foreach (KeyValuePair<int, ISPCItemData> statusItem in receivedStatus)
@@ -583,7 +574,7 @@ namespace SPCMonitor.Background
         {
             foreach (MapAlarmContextMenu menu in it.ContextMenu)
             {
-                if (menu.Command == AreaCommands.PartSetA.ToString())
+                if (menu.Command == AreaCommands.PartialSetA.ToString())
                 {
                     if (data.Properties.ContainsKey("PARTSETA_ENABLE"))
                     {
@@ -596,7 +587,7 @@ namespace SPCMonitor.Background
 
                 }
 
-                if (menu.Command == AreaCommands.PartSetB.ToString())
+                if (menu.Command == AreaCommands.PartialSetB.ToString())
                 {
                     if (data.Properties.ContainsKey("PARTSETB_ENABLE"))
                     {
@@ -643,7 +634,7 @@ namespace SPCMonitor.Background
         {
             foreach (MapAlarmContextMenu menu in it.ContextMenu)
             {
-                if (menu.Command == ZoneCommands.DeInhibit.ToString())
+                if (menu.Command == ZoneCommands.Deinhibit.ToString())
                 {
                     if (data.Properties.ContainsKey("INHIBITED") && data.Properties["INHIBITED"] == "1" && data.Properties.ContainsKey("DEINHIBIT_ALLOWED") && data.Properties["DEINHIBIT_ALLOWED"] == "1")
                     {
@@ -655,7 +646,7 @@ namespace SPCMonitor.Background
                     }
                 }
 
-                if (menu.Command == ZoneCommands.DeIsolate.ToString())
+                if (menu.Command == ZoneCommands.Deisolate.ToString())
                 {
                     if (data.Properties.ContainsKey("ISOLATED") && data.Properties["ISOLATED"] == "1" && data.Properties.ContainsKey("DEISOLATE_ALLOWED") && data.Properties["DEISOLATE_ALLOWED"] == "1")
                     {
@@ -747,8 +738,8 @@ namespace SPCMonitor.Background
                     Item outputObject = outputs.First(x => x.Properties["MG_ID"] == output.Key.ToString());
 
                     // Ensure Output Type property
-                    if (!outputObject.Properties.ContainsKey(SPCSettingsKey.OutputType.ToString()))
-                        outputObject.Properties[SPCSettingsKey.OutputType.ToString()] = "false";
+                    if (!outputObject.Properties.ContainsKey(SPCSettingsKey.XBusItemOutputDisconnected.ToString()))
+                        outputObject.Properties[SPCSettingsKey.XBusItemOutputDisconnected.ToString()] = "false";
 
                     // Update icon sets
                     outputObject.MapIconKey = GetIconKeyFromStatus(outputObject, output.Value, SPCCommonDefinitions.Icons.Output_Clear);
@@ -762,9 +753,9 @@ namespace SPCMonitor.Background
             foreach (Item k in keypads)
             {
                 if (k.Enabled)
-                    SPCIconManager.ChangeIconStatus(k, SPCState.KeypadState, SPCItemTypes.Keypad);
+                    SPCIconManager.ChangeIconStatus(k, SPCState.Keyboard_Idle, SPCItemTypes.Keyboard);
                 else
-                    SPCIconManager.ChangeIconStatus(k, SPCState.KeypadDisabled, SPCItemTypes.Keypad);
+                    SPCIconManager.ChangeIconStatus(k, SPCState.Keyboard_Unknown, SPCItemTypes.Keyboard);
             }
 
             List<Item> expanders = Configuration.Instance.GetItemConfigurations(SPCCommonDefinitions.PluginId, null, SPCCommonDefinitions.SPCExpanderKind);
@@ -772,33 +763,33 @@ namespace SPCMonitor.Background
             foreach (Item k in expanders)
             {
                 tmpString = string.Empty;
-                // ShowFaults defaults to "false", so an expander missing the property shows idle.
+                // ExpanderDisconnected defaults to "false", so an expander missing the property shows idle.
                 // A value other than "true" or "false" leaves the icon unchanged.
-                if (!k.Properties.ContainsKey(SPCSettingsKey.ShowFaults.ToString()))
-                    k.Properties[SPCSettingsKey.ShowFaults.ToString()] = "false";
+                if (!k.Properties.ContainsKey(SPCSettingsKey.ExpanderDisconnected.ToString()))
+                    k.Properties[SPCSettingsKey.ExpanderDisconnected.ToString()] = "false";
                 if (k.Enabled)
                 {
-                    tmpString = k.Properties[SPCSettingsKey.ShowFaults.ToString()];
+                    tmpString = k.Properties[SPCSettingsKey.ExpanderDisconnected.ToString()];
                     if (!string.IsNullOrEmpty(tmpString))
                     {
                         switch (tmpString)
                         {
                             case "true":
-                                SPCIconManager.ChangeIconStatus(k, SPCState.ExpanderFault, SPCItemTypes.Expander);
+                                SPCIconManager.ChangeIconStatus(k, SPCState.Expander_Unknown, SPCItemTypes.Expander);
                                 break;
                             case "false":
-                                SPCIconManager.ChangeIconStatus(k, SPCState.ExpanderIdle, SPCItemTypes.Expander);
+                                SPCIconManager.ChangeIconStatus(k, SPCState.Expander_Idle, SPCItemTypes.Expander);
                                 break;
                             default:
                                 break;
                         }
                     }
                     else
-                        SPCIconManager.ChangeIconStatus(k, SPCState.ExpanderFault, SPCItemTypes.Expander);
+                        SPCIconManager.ChangeIconStatus(k, SPCState.Expander_Unknown, SPCItemTypes.Expander);
 
                 }
                 else
-                    SPCIconManager.ChangeIconStatus(k, SPCState.ExpanderFault, SPCItemTypes.Expander);
+                    SPCIconManager.ChangeIconStatus(k, SPCState.Expander_Unknown, SPCItemTypes.Expander);
             }
         }
 
@@ -829,24 +820,24 @@ namespace SPCMonitor.Background
                     PanelCommands panelCommand = (PanelCommands)Enum.Parse(typeof(PanelCommands), strCommand);
                     switch (panelCommand)
                     {
-                        case PanelCommands.Acknowledge:
+                        case PanelCommands.ClearAllAlerts:
                             strPermission = "GENERIC_WRITE";
                             break;
 
-                        case PanelCommands.BellTest:
+                        case PanelCommands.SilenceAllBells:
                             strPermission = "GENERIC_WRITE";
                             break;
 
-                        case PanelCommands.WalkTestOff:
+                        case PanelCommands.DisarmAll:
                             strPermission = "GENERIC_WRITE";
                             break;
-                        case PanelCommands.WalkTestOn:
+                        case PanelCommands.ArmAll:
                             strPermission = "GENERIC_WRITE";
                             break;
-                        case PanelCommands.SetDateTime:
+                        case PanelCommands.SetDateAndTime:
                             strPermission = "GENERIC_WRITE";
                             break;
-                        case PanelCommands.SetAllOutputs:
+                        case PanelCommands.ArmForced:
                             strPermission = "GENERIC_WRITE";
                             break;
                         default:
@@ -864,8 +855,8 @@ namespace SPCMonitor.Background
 
                     switch (areaCommands)
                     {
-                        case AreaCommands.PartSetA:
-                        case AreaCommands.PartSetB:
+                        case AreaCommands.PartialSetA:
+                        case AreaCommands.PartialSetB:
                         case AreaCommands.FullSet:
                             strPermission = "GENERIC_WRITE";
                             break;
@@ -874,7 +865,7 @@ namespace SPCMonitor.Background
                             strPermission = "GENERIC_WRITE";
                             break;
 
-                        case AreaCommands.QuerySetStatus:
+                        case AreaCommands.ArmForced:
                             strPermission = "GENERIC_WRITE";
                             break;
 
@@ -943,7 +934,7 @@ namespace SPCMonitor.Background
                     foreach (Item item in existingItems)
                     {
                         int aux = -1;
-                        if (int.TryParse(item.GetProperty(SPCSettingsKey.Ordinal), out aux))
+                        if (int.TryParse(item.GetProperty(SPCSettingsKey.XBusItemInternalOrdinalId), out aux))
                         {
                             // Items are removed by ordinal, not by count. With ordinals 1, 2, 4
                             // and numberOfItems 3, only ordinal 4 goes.
@@ -958,7 +949,7 @@ namespace SPCMonitor.Background
                         }
                         else
                         {
-                            Logger.LogError(typeof(BGHelper), $"[SPCMonitor BG]: Could not delete item. Ordinal Id is not numeric: '{item.GetProperty(SPCSettingsKey.Ordinal)}'.");
+                            Logger.LogError(typeof(BGHelper), $"[SPCMonitor BG]: Could not delete item. Ordinal Id is not numeric: '{item.GetProperty(SPCSettingsKey.XBusItemInternalOrdinalId)}'.");
                         }
                     }
                     return;
@@ -987,8 +978,8 @@ namespace SPCMonitor.Background
                     for (int i = existingItems.Count + 1; i <= numberOfItems; i++)
                     {
                         Item newItem = new Item(EnvironmentManager.Instance.MasterSite.ServerId, parentObjectId, Guid.NewGuid(), prefix + i.ToString("D3"), FolderType.No, xBusItemKind);
-                        newItem.SetProperty(SPCSettingsKey.Physical, i.ToString());
-                        newItem.SetProperty(SPCSettingsKey.Ordinal, i.ToString());
+                        newItem.SetProperty(SPCSettingsKey.XBusAddress, i.ToString());
+                        newItem.SetProperty(SPCSettingsKey.XBusItemInternalOrdinalId, i.ToString());
 
                         Logger.LogInfo(typeof(BGHelper), $"[SPCMonitor BG]: Creating item {newItem.Name}...");
                         Configuration.Instance.SaveItemConfiguration(SPCCommonDefinitions.PluginId, newItem);

@@ -69,12 +69,12 @@ namespace SPCMonitor.Background
                         // If an area or zone item has no parent, the exception is caught below and
                         // only this item is skipped.
                         parentItem = item.GetParent();
-                        programZoneId = item.GetProperty(SPCSettingsKey.ProgramZoneId);
+                        programZoneId = item.GetProperty(SPCSettingsKey.Area_Zone_Output_Id);
                     }
 
                     string panelId = parentItem.GetProperty(SPCSettingsKey.PanelId);
-                    string panelIP = parentItem.GetProperty(SPCSettingsKey.IPAddress);
-                    string panelPin = parentItem.GetProperty(SPCSettingsKey.PIN);
+                    string panelIP = parentItem.GetProperty(SPCSettingsKey.LocalIP);
+                    string panelPin = parentItem.GetProperty(SPCSettingsKey.ManagementPassword);
                     string actionCommand = theAction.Command;
                     string commandParameter = string.Empty;
 

@@ -20,7 +20,7 @@ namespace SPCMonitor.Client
     /// </summary>
     public class SPCMonitorSidePanelPlugin : SidePanelPlugin
     {
-        VideoOS.Platform.Messaging.MessageCommunication _messageCommunication;
+        private readonly SPCMonitorClientMessages _clientMessages = new SPCMonitorClientMessages();
         List<SidePanelPlaceDefinition> _sidePanelPlaceDefinitions;
 
         public override System.Guid Id
@@ -49,10 +49,29 @@ namespace SPCMonitor.Client
 
         public override void Init()
         {
-            InitReceivers();
+            _clientMessages.InitReceivers();
         }
 
         public override void Close()
+        {
+            _clientMessages.Close();
+        }
+
+        public override SidePanelWpfUserControl GenerateWpfUserControl()
+        {
+            return new SPCMonitorSidePanelWpfUserControl();
+        }
+    }
+
+    /// <summary>
+    /// The side panel's receiver of server notices, a type of its own so that it loads where the
+    /// WPF side panel does not.
+    /// </summary>
+    internal class SPCMonitorClientMessages
+    {
+        VideoOS.Platform.Messaging.MessageCommunication _messageCommunication;
+
+        public void Close()
         {
             // Both checks are needed because Init may have left the filter unregistered when no
             // MessageCommunication was returned.
@@ -63,13 +82,8 @@ namespace SPCMonitor.Client
             }
         }
 
-        public override SidePanelWpfUserControl GenerateWpfUserControl()
-        {
-            return new SPCMonitorSidePanelWpfUserControl();
-        }
-
         private object _clientMessageReceiverFilter;
-        private void InitReceivers()
+        internal void InitReceivers()
         {
             Logger.LogInfo(this.GetType(), "Initializing MessageCommunication receivers...");
             // Tracing is switched on only around the start and registration, then switched off

@@ -25,6 +25,8 @@ namespace TORDABEX.SPC.Common.Config.Settings
         XBusItemOutputsAssigned = 16,
         XBusItemOutputDisconnected = 17,
         ExpanderDisconnected = 18,
-        OperationalState = 19
+        OperationalState = 19,
+        BuildInItem = 20,
+        ExpanderZonesExtensionAssigned = 21
     }
 }

@@ -1,4 +1,3 @@
-using PluginCommon;
 using TORDABEX.SPC.Common.Config.Settings;
 using TORDABEX.SPC.Common.Definitions;
 using System;
@@ -14,8 +13,8 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
         #region Properties
         public EventHandler ConfigurationChangedByUser { get; internal set; }
         /// <summary>
-        /// The key is the PanelId and the tuple holds (PanelId, item name). Each available/selected
-        /// pair is kept disjoint by PanelId, which the move handlers depend on.
+        /// The key is the Area_Zone_Output_Id and the tuple holds (Area_Zone_Output_Id, item name). Each available/selected
+        /// pair is kept disjoint by Area_Zone_Output_Id, which the move handlers depend on.
         /// </summary>
         private SortedList<string, Tuple<string, string>> dataSourceZones = new SortedList<string, Tuple<string, string>>();
         private SortedList<string, Tuple<string, string>> dataSourceZonesSelected = new SortedList<string, Tuple<string, string>>();
@@ -30,8 +29,8 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
         internal bool IsEnabled { get { return cbEnabled.Checked; } set { cbEnabled.Checked = value; } }
         internal int Address { get { return (int)nudExpanderXBAddress.Value; } set { nudExpanderXBAddress.Value = value; } }
         /// <summary>
-        /// This is the ";"-terminated PanelId string, such as "3;7;", that UpdateItem stores as
-        /// SelectedZones.
+        /// This is the ";"-terminated Area_Zone_Output_Id string, such as "3;7;", that UpdateItem stores as
+        /// XBusItemZonesAssigned.
         /// </summary>
         internal string ListOfZonesAssigned { get { return txtSelectedZones.Text; } set { txtSelectedZones.Text = value; } }
         internal string ListOfOutputsAssigned { get { return txtSelectedOutputs.Text; } set { txtSelectedOutputs.Text = value; } }
@@ -100,8 +99,8 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             // the control's 1..128 range makes the Address setter throw
             // ArgumentOutOfRangeException.
             Address = Int32.Parse(item.GetProperty(SPCSettingsKey.XBusAddress));
-            ListOfZonesAssigned = item.GetProperty(SPCSettingsKey.SelectedZones);
-            ListOfOutputsAssigned = item.GetProperty(SPCSettingsKey.SelectedOutputs);
+            ListOfZonesAssigned = item.GetProperty(SPCSettingsKey.XBusItemZonesAssigned);
+            ListOfOutputsAssigned = item.GetProperty(SPCSettingsKey.XBusItemOutputsAssigned);
 
             // These are the children of this item's parent with the expander kind, this item
             // included. Zones and outputs are also read from that same parent.
@@ -114,8 +113,8 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
                 // The concatenation relies on each stored list ending with ";": "1;2;" plus "5;"
                 // gives "1;2;5;". A null property adds nothing. The loop also includes this
                 // expander itself.
-                globalListOfZonesAssigned += itExp.GetProperty(SPCSettingsKey.SelectedZones);
-                globalListOfOutputsssigned += itExp.GetProperty(SPCSettingsKey.SelectedOutputs);
+                globalListOfZonesAssigned += itExp.GetProperty(SPCSettingsKey.XBusItemZonesAssigned);
+                globalListOfOutputsssigned += itExp.GetProperty(SPCSettingsKey.XBusItemOutputsAssigned);
             }
             dataSourceZones = new SortedList<string, Tuple<string, string>>();
             dataSourceOutputs = new SortedList<string, Tuple<string, string>>();
@@ -133,29 +132,29 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
                 string[] zonesSelected = ListOfZonesAssigned.Split(';');
                 foreach (var itZone in itemZones)
                 {
-                    zone = itZone.GetProperty(SPCSettingsKey.PanelId);
+                    zone = itZone.GetProperty(SPCSettingsKey.Area_Zone_Output_Id);
                     if (!string.IsNullOrEmpty(zone))
                         foreach (string zonSelected in zonesSelected)
                         { 
                             // SortedList.Add throws ArgumentException on a repeated key, so an id
-                            // listed twice in the saved string, or a PanelId shared by two zones,
+                            // listed twice in the saved string, or a Area_Zone_Output_Id shared by two zones,
                             // fails here.
                             if(zone.Equals(zonSelected))
                                 dataSourceZonesSelected.Add(zone, new Tuple<string, string>(zone, itZone.Name));
                         }
                 }
             }
-            // When no expander under the parent has any zone assigned, every zone with a PanelId
+            // When no expander under the parent has any zone assigned, every zone with a Area_Zone_Output_Id
             // is offered as available.
             if (string.IsNullOrWhiteSpace(globalListOfZonesAssigned))
             {
                 #region All the zones (if not have asigned zones)
                 foreach (var itZone in itemZones)
                 {
-                    zone = itZone.GetProperty(SPCSettingsKey.PanelId);
+                    zone = itZone.GetProperty(SPCSettingsKey.Area_Zone_Output_Id);
                     if (!string.IsNullOrEmpty(zone))
                     { 
-                        // Two zones with the same PanelId make Add throw here as well.
+                        // Two zones with the same Area_Zone_Output_Id make Add throw here as well.
                         dataSourceZones.Add(zone, new Tuple<string, string>(zone, itZone.Name));
                     }
                 }
@@ -165,7 +164,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             {
                 foreach (var itZone in itemZones)
                 {
-                    zone = itZone.GetProperty(SPCSettingsKey.PanelId);
+                    zone = itZone.GetProperty(SPCSettingsKey.Area_Zone_Output_Id);
                     if (!string.IsNullOrEmpty(zone))
                     {
                         if (dataSourceZonesSelected != null && !dataSourceZonesSelected.Keys.Contains(zone))
@@ -200,13 +199,13 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
 
             var itemOutputs = item.GetParent().GetChildren().Where(it => it.FQID.Kind == SPCCommonDefinitions.SPCOutputKind).ToList();
 
-            // This follows the same rules as for zones: only ids that match an output's PanelId
+            // This follows the same rules as for zones: only ids that match an output's Area_Zone_Output_Id
             // are selected, and a repeated id makes Add throw.
             if (!string.IsNullOrEmpty(ListOfOutputsAssigned) && ListOfOutputsAssigned.Contains(";"))
             {
                 foreach (var itOutput in itemOutputs)
                 {
-                    output = itOutput.GetProperty(SPCSettingsKey.PanelId);
+                    output = itOutput.GetProperty(SPCSettingsKey.Area_Zone_Output_Id);
                     if (!string.IsNullOrEmpty(output))
                         foreach (string opAssigned in ListOfOutputsAssigned.Split(';'))
                         {
@@ -220,7 +219,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             {
                 foreach (var itOutput in itemOutputs)
                 {
-                    output = itOutput.GetProperty(SPCSettingsKey.PanelId);
+                    output = itOutput.GetProperty(SPCSettingsKey.Area_Zone_Output_Id);
                     if (!string.IsNullOrEmpty(output) && !PanelOutputs.Items.Contains(itOutput.Name) && !SelectedOutputs.Items.Contains(itOutput.Name))
                         dataSourceOutputs.Add(output, new Tuple<string, string>(output, itOutput.Name));
                 }
@@ -229,7 +228,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             {
                 foreach (var itOutput in itemOutputs)
                 {
-                    output = itOutput.GetProperty(SPCSettingsKey.PanelId);
+                    output = itOutput.GetProperty(SPCSettingsKey.Area_Zone_Output_Id);
                     if (!string.IsNullOrEmpty(output))
                     {
                         if (dataSourceOutputsSelected != null && !dataSourceOutputsSelected.Keys.Contains(output))
@@ -264,8 +263,8 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             currenItem.Name = DisplayName;
             currenItem.Enabled = IsEnabled;
             currenItem.SetProperty(SPCSettingsKey.XBusAddress, Address.ToString());
-            currenItem.SetProperty(SPCSettingsKey.SelectedZones, ListOfZonesAssigned);
-            currenItem.SetProperty(SPCSettingsKey.SelectedOutputs, ListOfOutputsAssigned);
+            currenItem.SetProperty(SPCSettingsKey.XBusItemZonesAssigned, ListOfZonesAssigned);
+            currenItem.SetProperty(SPCSettingsKey.XBusItemOutputsAssigned, ListOfOutputsAssigned);
             // The default is written only when the key is absent, so an existing value is never
             // overwritten here.
             if (!currenItem.Properties.ContainsKey(SPCSettingsKey.ExpanderZonesExtensionAssigned.ToString()))
@@ -287,7 +286,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
                 {
                     // The ListBox binds to a copy of the values, so later changes to the
                     // SortedList fields do not show. Every move builds new lists and calls this
-                    // again. Item1 is the PanelId used as the value, and Item2 is the name shown.
+                    // again. Item1 is the Area_Zone_Output_Id used as the value, and Item2 is the name shown.
                     PanelZones.DataSource = _dataSourceZones.Values.ToList();
                     PanelZones.ValueMember = "Item1";
                     PanelZones.DisplayMember = "Item2";
@@ -337,7 +336,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
         /// </summary>
         private void RefreshTextBoxZonesSelected()
         {
-            // This hidden text is the form that UpdateItem saves. Each PanelId is followed by ";",
+            // This hidden text is the form that UpdateItem saves. Each Area_Zone_Output_Id is followed by ";",
             // in the order of SelectedZones.Items, so items with ids 12 and 3 give "12;3;".
             // SortedList compares keys as strings, which puts "12" before "3". TextChanged on this
             // box is wired to OnUserChange, so the clear and every append raise
@@ -376,7 +375,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             {                
                 key = (item as Tuple<string, string>).Item1;
                 value= (item as Tuple<string, string>).Item2;
-                // Available and selected never share a PanelId, so merging both into one list
+                // Available and selected never share a Area_Zone_Output_Id, so merging both into one list
                 // cannot hit a duplicate key in Add.
                 dataSourceZonesSelected.Add(key,new Tuple<string, string>(key, value));
             }
@@ -450,7 +449,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
                 existe = false;
                 foreach (var itSel in PanelZones.SelectedItems)
                 {
-                    // Items are matched by PanelId (Item1), since each rebuild creates new tuple
+                    // Items are matched by Area_Zone_Output_Id (Item1), since each rebuild creates new tuple
                     // instances.
                     existe = (item as Tuple<string, string>).Item1.Equals((itSel as Tuple<string, string>).Item1);
                     if (existe) break;
@@ -607,7 +606,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
                 existe = false;
                 foreach (var itSel in PanelOutputs.SelectedItems)
                 {
-                    // Outputs are matched by PanelId (Item1), not by reference.
+                    // Outputs are matched by Area_Zone_Output_Id (Item1), not by reference.
                     existe = (item as Tuple<string, string>).Item1.Equals((itSel as Tuple<string, string>).Item1);
                     if (existe) break;
                 }

@@ -63,14 +63,14 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             this.IsEnabled = item.Enabled;
             // The stored address must parse as an integer within the control's 1 to 128 range, or
             // int.Parse or the NumericUpDown setter throws.
-            this.Address = int.Parse(item.GetProperty(SPCSettingsKey.KeypadXBusAddress));
+            this.Address = int.Parse(item.GetProperty(SPCSettingsKey.XBusAddress));
         }
 
         internal void UpdateItem(Item currenItem)
         {
             currenItem.Name = DisplayName;
             currenItem.Enabled = IsEnabled;
-            currenItem.SetProperty(SPCSettingsKey.KeypadXBusAddress, Address.ToString());
+            currenItem.SetProperty(SPCSettingsKey.XBusAddress, Address.ToString());
             if (!currenItem.Properties.ContainsKey(SPCSettingsKey.BuildInItem.ToString()))
                 currenItem.SetProperty(SPCSettingsKey.BuildInItem, "false"); //Required so SPC can differenciate Build-in items from user items
         }

@@ -7,7 +7,6 @@ using TORDABEX.SPC.Common.Config.Settings;
 using VideoOS.Platform;
 using SPCMonitor.Properties;
 using TORDABEX.SPC.Common.Definitions;
-using TORDABEX.SPC.FlexC.MipPlugin.Items;
 
 namespace SPCMonitor.Admin.ItemsUserControls.Children
 {
@@ -71,7 +70,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
         {
             this.IsEnabled = item.Enabled;
             this.DisplayName = item.Name;
-            this.Id = item.GetProperty(SPCSettingsKey.DeviceID);
+            this.Id = item.GetProperty(SPCSettingsKey.Area_Zone_Output_Id);
 
             // Keyed by translated text so the list is sorted as the user reads it. Two types with
             // the same translation make Add throw.
@@ -97,7 +96,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
         {
             currentItem.Name = DisplayName;
             currentItem.Enabled = IsEnabled;
-            currentItem.SetProperty(SPCSettingsKey.DeviceID, Id);
+            currentItem.SetProperty(SPCSettingsKey.Area_Zone_Output_Id, Id);
             currentItem.SetProperty(SPCSettingsKey.DetectorType, cboZoneType.SelectedValue.ToString());
         }
     }

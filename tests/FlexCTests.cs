@@ -128,6 +128,29 @@ namespace TORDABEX.SPC.Tests
         }
 
         [Fact]
+        public void Reconnect_WhileTheOldSocketIsOpen_NewSessionIsAnswered()
+        {
+            var sessions = new System.Collections.Generic.List<PanelDevice>();
+            try
+            {
+                PanelDevice open = device;
+                for (int round = 0; round < 10; round++)
+                {
+                    Assert.True(open.Poll(), $"round {round}: first connection");
+                    open = new PanelDevice(Key) { AckTimeout = TimeSpan.FromSeconds(2) };
+                    sessions.Add(open);
+                    Assert.True(open.Connect(port), $"round {round}: CONNECT");
+                    for (int poll = 0; poll < 3; poll++)
+                        Assert.True(open.Poll(), $"round {round}: POLL {poll}");
+                }
+            }
+            finally
+            {
+                sessions.ForEach(s => s.Dispose());
+            }
+        }
+
+        [Fact]
         public void PanelWithAnotherKey_GetsNoAnswer()
         {
             using (var other = new PanelDevice(new string('1', 64)) { AckTimeout = TimeSpan.FromMilliseconds(500) })

@@ -321,6 +321,9 @@ namespace TORDABEX.SPC.FlexC.Connection
                 if (bytesRead == 0)
                 {
                     // The panel closed the connection: stop receiving on it and tell the owner.
+                    // A socket already closed or replaced by a newer connection leaves that session alone.
+                    if (handler != this.CommunicationSocket || !handler.Connected)
+                        return;
                     continueReceiving = false;
                     receivingMRE.Set();
                     this.ConnectionClosed.Invoke(null);

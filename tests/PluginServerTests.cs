@@ -6,14 +6,12 @@ using System.Resources;
 using PanelDeviceStub;
 using SPCMonitor;
 using SPCMonitor.Background;
-using SPCMonitor.Client;
 using TORDABEX.SPC.Common.Config.Settings;
 using TORDABEX.SPC.Common.Definitions;
 using TORDABEX.SPC.Common.Entities;
 using VideoOS.Platform;
 using VideoOS.Platform.Background;
 using VideoOS.Platform.Data;
-using VideoOS.Platform.Login;
 using VideoOS.Platform.Messaging;
 using Xunit;
 using static PanelDeviceStub.PanelDevice;
@@ -219,34 +217,23 @@ namespace TORDABEX.SPC.Tests
         {
             SecurityAccess.Rights["S-OP"] = new System.Collections.Generic.HashSet<string> { "GENERIC_READ", "GENERIC_WRITE" };
             SecurityAccess.Rights["S-VIEW"] = new System.Collections.Generic.HashSet<string> { "GENERIC_READ" };
-            var sidePanel = new SPCMonitorClientMessages();
-            sidePanel.InitReceivers();
             Connect();
+            MessageCommunication communication = MessageCommunicationManager.Get(EnvironmentManager.Instance.MasterSite.ServerId);
+            lock (communication.TransmittedMessages) communication.TransmittedMessages.Clear();
             Func<string, FQID> user = sid => new FQID { Kind = Kind.User, ObjectIdString = sid };
-            Func<int> shown = () => { lock (EnvironmentManager.Instance.SentMessages) return EnvironmentManager.Instance.SentMessages.Count(m => m.MessageId == MessageId.SmartClient.SmartClientMessageCommand); };
-            try
-            {
-                LoginSettingsCache.Current = new LoginSettings { Name = "viewer", UserIdentity = "S-VIEW" };
-                EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand, "FullSet"), Child(SPCAreaKind, "Office").FQID, user("S-OP"));
-                lock (device.StateLock) Assert.Equal(AreaStatus.Area_FullySet, device.Areas[0].Mode);
-                Assert.Equal(0, shown());
 
-                EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand, "Inhibit"), Child(SPCZoneKind, "Door").FQID, user("S-VIEW"));
-                Assert.Equal(1, shown());
-                var data = (SmartClientMessageData)EnvironmentManager.Instance.SentMessages.Last().Data;
-                Assert.Contains("Inhibit (Door)", data.Message);
+            EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand, "FullSet"), Child(SPCAreaKind, "Office").FQID, user("S-OP"));
+            lock (device.StateLock) Assert.Equal(AreaStatus.Area_FullySet, device.Areas[0].Mode);
+            Assert.Empty(communication.TransmittedMessages);
 
-                LoginSettingsCache.Current = new LoginSettings { Name = "other", UserIdentity = "S-OTHER" };
-                EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand, "Inhibit"), Child(SPCZoneKind, "Door").FQID, user("S-VIEW"));
-                Assert.Equal(1, shown());
-                System.Threading.Thread.Sleep(300);
-                lock (device.StateLock) Assert.False(device.Zones[0].Inhibited);
-            }
-            finally
-            {
-                sidePanel.Close();
-                LoginSettingsCache.Current = new LoginSettings { Name = "", UserIdentity = "" };
-            }
+            EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand, "Inhibit"), Child(SPCZoneKind, "Door").FQID, user("S-VIEW"));
+            Message told = Assert.Single(communication.TransmittedMessages);
+            Assert.Equal(MessageForClientId, told.MessageId);
+            var data = (System.Collections.Generic.Dictionary<string, object>)told.Data;
+            Assert.Equal("S-VIEW", data["ClientMessageUserSID"]);
+            Assert.Contains("Inhibit (Door)", (string)data["ClientMessageText"]);
+            System.Threading.Thread.Sleep(300);
+            lock (device.StateLock) Assert.False(device.Zones[0].Inhibited);
         }
     }
 }

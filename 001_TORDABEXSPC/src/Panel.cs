@@ -41,7 +41,7 @@ namespace TORDABEX.SPC
         public SPCArea areaInfo;
         public SPCZone zoneInfo;
         /// <summary>
-        /// Holds the last RESULT code per area from INTRUSION replies, where 0 means no error.
+        /// Holds the last RESULT code per area from REPLY_AREA_CHANGE_MODE replies, where 0 means no error.
         /// ActPanel reports this map after each arm.
         /// </summary>
         public ConcurrentDictionary<int, int> _areasErrorCommands = new ConcurrentDictionary<int, int>();
@@ -170,7 +170,7 @@ namespace TORDABEX.SPC
                                 if (areaDic.Value.Properties.ContainsKey("MODE") && areaDic.Value.Properties["MODE"].Equals(cmdId))
                                 {
                                     // Each ActArea call blocks for up to 3 s waiting for a status
-                                    // reply, so Set on n matching areas can take about 3n seconds.
+                                    // reply, so ArmAll on n matching areas can take about 3n seconds.
                                     this.ActArea(areaDic.Key, AreaCommands.FullSet, user, password, cmdIntrusion);
                                     if (_areasErrorCommands != null && _areasErrorCommands.Count > 0)
                                     {
@@ -597,7 +597,7 @@ namespace TORDABEX.SPC
                     if (!_areasErrorCommands.ContainsKey(areaId))
                         _areasErrorCommands.TryAdd(areaId, 0);
                     
-                    // areaInfo tells the INTRUSION reply handler which area an ERROR reply belongs
+                    // areaInfo tells the REPLY_AREA_CHANGE_MODE reply handler which area an ERROR reply belongs
                     // to. Concurrent calls overwrite each other's value.
                     areaInfo = new SPCArea();
                     areaInfo.ID = areaId;
@@ -1369,7 +1369,7 @@ namespace TORDABEX.SPC
                             this.onSendMessageToLog(true, node.ToString());
                         }
 
-                        // A SYSTEM reply is attributed to the last zone set by ActZone. An entry
+                        // A REPLY_ZONE_CONTROL reply is attributed to the last zone set by ActZone. An entry
                         // with the same zone ID is overwritten by the OK loop below.
                         if (node.Attributes().Any(x => x.Name.LocalName == "CMD_RESULT") && this.zoneInfo != null && this.zoneInfo.ID > 0)
                         {
@@ -1715,7 +1715,7 @@ namespace TORDABEX.SPC
 
         /// <summary>
         /// Requests the intrusion status of one area and returns the _areasForced contents as text,
-        /// one "Type.key =&gt; props" line per entry. Any type other than AREA returns "ERROR"
+        /// one "Type.key =&gt; props" line per entry. Any type other than Area returns "ERROR"
         /// without sending anything.
         /// </summary>
         public string GetArmForced(SPCItemTypes type, int idArea, string name, Dictionary<string, string> defaultValues)
@@ -1775,7 +1775,7 @@ namespace TORDABEX.SPC
             // then times out and the method returns null.
             this._connection?.SendCommand(fxml, fxml.User, fxml.Password);
 
-            // alertsARE is set by the LIST_ALERTS handler after it has rebuilt _alerts. A timeout
+            // alertsARE is set by the REPLY_GET_ALERT_STATUS handler after it has rebuilt _alerts. A timeout
             // returns null and does not raise AlertsUpdated.
             if (!this.alertsARE.WaitOne(3000))
             {

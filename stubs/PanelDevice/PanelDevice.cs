@@ -1,6 +1,6 @@
 // Stand-in for the alarm panel device. It plays the panel over loopback TCP: connects to the
 // listening port, sends CONNECT, POLL and EVENT messages, and answers each FLEXML_CMD with the
-// FLEXML_REPLY computed from its own areas, zones, outputs and alerts (design.md section 3).
+// FLEXML_REPLY computed from its own areas, zones, outputs and alerts: one REPLY_x element with RESULT and flat children.
 // It sends one message and waits for its acknowledgement before the next.
 using System;
 using System.Collections.Concurrent;
@@ -226,7 +226,7 @@ namespace PanelDeviceStub
             }
         }
 
-        // ---- the replies of design.md section 3 ----
+        // ---- the replies: REPLY_x with RESULT (and CMD_RESULT for a control command), flat children ----
 
         private static int Attr(XElement el, string name, int otherwise = 0)
         {

@@ -1,6 +1,6 @@
 // Stand-in for the VMS host's SDK (VideoOS.Platform.Background, .Data, .RuleAction): server-side
 // plug-ins, item status notices, events and rule actions. Only the members the plug-in calls;
-// status notices are recorded in public lists and printed.
+// status notices are printed.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -21,19 +21,13 @@ namespace VideoOS.Platform.Background
     {
         public static EventServerControl Instance { get; } = new EventServerControl();
 
-        /// <summary>Each notice as (item name, its icon key then).</summary>
-        public List<Tuple<string, Guid>> StatusChanges { get; } = new List<Tuple<string, Guid>>();
-        public List<string> ContextMenuChanges { get; } = new List<string>();
-
         public void ItemStatusChanged(Item item)
         {
-            lock (StatusChanges) StatusChanges.Add(Tuple.Create(item.Name, item.MapIconKey));
             Console.WriteLine($"[VMS] ItemStatusChanged '{item.Name}' icon {item.MapIconKey}");
         }
 
         public void ItemContextMenuChanged(Item item)
         {
-            lock (ContextMenuChanges) ContextMenuChanges.Add(item.Name);
             Console.WriteLine($"[VMS] ItemContextMenuChanged '{item.Name}'");
         }
     }

@@ -7,7 +7,7 @@ using VideoOS.Platform.Messaging;
 
 namespace VideoOS.Platform.Client
 {
-    public enum WorkSpaceState { Normal, Setup }
+    public enum WorkSpaceState { Normal }
 
     public static class ClientControl
     {
@@ -48,7 +48,7 @@ namespace VideoOS.Platform.Login
 
     public static class LoginSettingsCache
     {
-        /// <summary>The logged-in operator (a test or example sets it).</summary>
+        /// <summary>The logged-in operator.</summary>
         public static LoginSettings Current { get; set; } = new LoginSettings { Name = "", UserIdentity = "" };
 
         public static LoginSettings GetLoginSettings(FQID site) { return Current; }
@@ -72,9 +72,9 @@ namespace VideoOS.Platform.Messaging
         public object Data { get; set; }
     }
 
-    public enum SmartClientMessageDataPriority { Low, Medium, High }
+    public enum SmartClientMessageDataPriority { High }
 
-    public enum SmartClientMessageDataType { Error, Warning, Info, ExecuteActionPostpone }
+    public enum SmartClientMessageDataType { ExecuteActionPostpone }
 
     public class SmartClientMessageData
     {

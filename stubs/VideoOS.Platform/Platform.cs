@@ -16,9 +16,9 @@ using VideoOS.Platform.RuleAction;
 
 namespace VideoOS.Platform
 {
-    public enum FolderType { No, SystemDefined, UserDefined }
+    public enum FolderType { No }
 
-    public enum EnvironmentType { Service, Administration, SmartClient, Standalone }
+    public enum EnvironmentType { Service, Administration, SmartClient }
 
     public class ServerId
     {
@@ -62,7 +62,6 @@ namespace VideoOS.Platform
 
     public class Item
     {
-        public Item() { FQID = new FQID(); }
         public Item(FQID fqid, string name) { FQID = fqid; Name = name; }
         public Item(ServerId serverId, Guid parentId, Guid objectId, string name, FolderType folderType, Guid kind)
             : this(new FQID(serverId, parentId, objectId, folderType, kind), name) { }
@@ -240,7 +239,6 @@ namespace VideoOS.Platform
     {
         public static Dictionary<string, HashSet<string>> Rights { get; } = new Dictionary<string, HashSet<string>>();
         public static string CurrentUserSID { get; set; } = "";
-        public static List<Guid> RegisteredItems { get; } = new List<Guid>();
 
         public static void CheckPermission(Item item, string permission) { CheckPermission(item, permission, CurrentUserSID); }
 
@@ -252,9 +250,9 @@ namespace VideoOS.Platform
             throw new NotAuthorizedMIPException($"User {userSID} lacks {permission} on {item?.Name}");
         }
 
-        public static void RegisterItem(Item item) { lock (RegisteredItems) RegisteredItems.Add(item.FQID.ObjectId); }
+        public static void RegisterItem(Item item) { Console.WriteLine($"[VMS] RegisterItem '{item.Name}'"); }
 
-        public static void UnregisterItem(Item item) { lock (RegisteredItems) RegisteredItems.Remove(item.FQID.ObjectId); }
+        public static void UnregisterItem(Item item) { Console.WriteLine($"[VMS] UnregisterItem '{item.Name}'"); }
     }
 
     /// <summary>The plug-in's start, as the host loads it.</summary>
@@ -262,8 +260,6 @@ namespace VideoOS.Platform
     {
         public abstract Guid Id { get; }
         public abstract string Name { get; }
-        public virtual string Manufacturer { get { return ""; } }
-        public virtual string VersionString { get { return "1.0.0.0"; } }
         public virtual Image Icon { get { return null; } }
         public abstract void Init();
         public abstract void Close();

@@ -136,7 +136,7 @@ namespace SPCMonitor.Background
                     // catch turns into defaultIconKey.
                     DetectorTypes type = item.GetProperty(SPCSettingsKey.DetectorType) == null ? SPCSettings.Default.DefaultDetectorType : (DetectorTypes)Enum.Parse(typeof(DetectorTypes), item.GetProperty(SPCSettingsKey.DetectorType));
 
-                    // LOGIC_INPUT equal to "7" marks the zone as Removed regardless of STATUS, so
+                    // LOGIC_INPUT equal to "7" marks the zone as Zone_Disabled regardless of STATUS, so
                     // this test runs before any status parsing.
                     if (Check_Property_LogicInput(value))
                     {
@@ -243,8 +243,8 @@ namespace SPCMonitor.Background
 
                         if (value.Properties.ContainsKey("STATUS") && int.TryParse(value.Properties["STATUS"], out responseStatus) && Enum.IsDefined(typeof(ZoneStatusAsGetStatusCommand), responseStatus))
                         {
-                            // Zone icons here change only when PROC_STATE is a defined Open,
-                            // Tamper or Short value. Otherwise no zone is touched.
+                            // Zone icons here change only when PROC_STATE is a defined Actuated,
+                            // Tamper or Normal value. Otherwise no zone is touched.
                             SPCProcState? procState = GetProcState(value);
                             if (procState.HasValue && procState.HasValue)
                             {
@@ -336,8 +336,8 @@ namespace SPCMonitor.Background
         }
 
         /// <summary>
-        /// Maps PROC_STATE to SPCProcState only for Open, Tamper and Short. A missing, non-numeric
-        /// or undefined value, or any other defined value, gives null.
+        /// Maps PROC_STATE to SPCProcState for Actuated, Tamper and Normal. A missing, non-numeric
+        /// or undefined value gives null.
         /// </summary>
         private static SPCProcState? GetProcState(ISPCItemData _value)
         {
@@ -385,7 +385,7 @@ namespace SPCMonitor.Background
         }
 
         /// <summary>
-        /// Derives a zone's SPCState. Disabled and Removed are decided first, whatever the status.
+        /// Derives a zone's SPCState. Zone_Disabled (a disabled item, or LOGIC_INPUT 7) is decided first, whatever the status.
         /// Every other result needs a PROC_STATE accepted by GetProcState; without one, the result
         /// is null and the caller keeps its current icon.
         /// </summary>
@@ -406,7 +406,7 @@ namespace SPCMonitor.Background
                     switch (st)
                     {
                         case ZoneStatusAsGetStatusCommand.Zone_OK:
-                            // When the area is armed, a secured zone shows Secured. When it is
+                            // When the area is armed, a secured zone shows Zone_Set. When it is
                             // disarmed, PROC_STATE selects the state of the same meaning:
                             // Actuated→Open, Tamper→Tamper, Normal→Unset (standby).
                             if (_areaIsArmed)
@@ -565,8 +565,8 @@ namespace SPCMonitor.Background
 
 
         /// <summary>
-        /// Enables or disables the area's context menu entries from the received flags. PartSetA
-        /// and PartSetB need their flag to be "1", and a missing flag disables them. FullSet and
+        /// Enables or disables the area's context menu entries from the received flags. PartialSetA
+        /// and PartialSetB need their flag to be "1", and a missing flag disables them. FullSet and
         /// Unset are disabled by the mere presence of NOT_READY_SET or NOT_READY_UNSET, whatever
         /// its value.
         /// </summary>
@@ -628,7 +628,7 @@ namespace SPCMonitor.Background
 
         /// <summary>
         /// Each zone command is enabled only when every flag it needs is present and equal to "1".
-        /// DeInhibit and DeIsolate also need the zone to be inhibited or isolated at the moment.
+        /// Deinhibit and Deisolate also need the zone to be inhibited or isolated at the moment.
         /// </summary>
         public static void CheckZoneMenu(Item it, ISPCItemData data)
         {

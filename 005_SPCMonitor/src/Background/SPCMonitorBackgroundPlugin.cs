@@ -239,7 +239,9 @@ namespace SPCMonitor.Background
 
         /// <summary>
         /// Sends a panel, area, zone or output command to the running panel with the FleXML method
-        /// that command needs. strError holds what went wrong, or null.
+        /// that command needs. strError tells why nothing was sent, or holds the error codes that a
+        /// panel command or a forced area arm gives back; other area, zone and output commands give
+        /// nothing back and leave it null.
         /// </summary>
         public void SendCommandToPanel(Guid itemKind, string panelId, string panelIP, string panelPin, string programZoneId, string command, string commandParameter, out string strError)
         {

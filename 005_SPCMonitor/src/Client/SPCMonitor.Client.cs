@@ -20,7 +20,7 @@ namespace SPCMonitor.Client
     /// </summary>
     public class SPCMonitorSidePanelPlugin : SidePanelPlugin
     {
-        private readonly SPCMonitorClientMessages _clientMessages = new SPCMonitorClientMessages();
+        VideoOS.Platform.Messaging.MessageCommunication _messageCommunication;
         List<SidePanelPlaceDefinition> _sidePanelPlaceDefinitions;
 
         public override System.Guid Id
@@ -49,29 +49,10 @@ namespace SPCMonitor.Client
 
         public override void Init()
         {
-            _clientMessages.InitReceivers();
+            InitReceivers();
         }
 
         public override void Close()
-        {
-            _clientMessages.Close();
-        }
-
-        public override SidePanelWpfUserControl GenerateWpfUserControl()
-        {
-            return new SPCMonitorSidePanelWpfUserControl();
-        }
-    }
-
-    /// <summary>
-    /// The side panel's receiver of server notices, a type of its own so that it loads where the
-    /// WPF side panel does not.
-    /// </summary>
-    internal class SPCMonitorClientMessages
-    {
-        VideoOS.Platform.Messaging.MessageCommunication _messageCommunication;
-
-        public void Close()
         {
             // Both checks are needed because Init may have left the filter unregistered when no
             // MessageCommunication was returned.
@@ -82,8 +63,13 @@ namespace SPCMonitor.Client
             }
         }
 
+        public override SidePanelWpfUserControl GenerateWpfUserControl()
+        {
+            return new SPCMonitorSidePanelWpfUserControl();
+        }
+
         private object _clientMessageReceiverFilter;
-        internal void InitReceivers()
+        private void InitReceivers()
         {
             Logger.LogInfo(this.GetType(), "Initializing MessageCommunication receivers...");
             // Tracing is switched on only around the start and registration, then switched off

@@ -137,14 +137,14 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
                         foreach (string zonSelected in zonesSelected)
                         { 
                             // SortedList.Add throws ArgumentException on a repeated key, so an id
-                            // listed twice in the saved string, or a Area_Zone_Output_Id shared by two zones,
+                            // listed twice in the saved string, or an Area_Zone_Output_Id shared by two zones,
                             // fails here.
                             if(zone.Equals(zonSelected))
                                 dataSourceZonesSelected.Add(zone, new Tuple<string, string>(zone, itZone.Name));
                         }
                 }
             }
-            // When no expander under the parent has any zone assigned, every zone with a Area_Zone_Output_Id
+            // When no expander under the parent has any zone assigned, every zone with an Area_Zone_Output_Id
             // is offered as available.
             if (string.IsNullOrWhiteSpace(globalListOfZonesAssigned))
             {
@@ -375,7 +375,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             {                
                 key = (item as Tuple<string, string>).Item1;
                 value= (item as Tuple<string, string>).Item2;
-                // Available and selected never share a Area_Zone_Output_Id, so merging both into one list
+                // Available and selected never share an Area_Zone_Output_Id, so merging both into one list
                 // cannot hit a duplicate key in Add.
                 dataSourceZonesSelected.Add(key,new Tuple<string, string>(key, value));
             }

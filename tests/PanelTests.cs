@@ -158,7 +158,7 @@ namespace TORDABEX.SPC.Tests
             panel.ActPanel(PanelCommands.SilenceAllBells, id, "", "", "CMD_SILENCE_ALL_BELLS");
             panel.ActPanel(PanelCommands.SetDateAndTime, id, "", "", "CMD_SET_CLOCK");
             panel.ActPanel(PanelCommands.ClearAllAlerts, id, "", "", "CMD_CLEAR_ALL_ALERTS");
-            Assert.True(WaitUntil(() => device.Replies.Count(r => r.Root.Elements().First().Name.LocalName == "REPLY_CLEAR_ALL_ALERTS") == 1));
+            Assert.True(WaitUntil(() => { lock (device.StateLock) return device.Replies.Count(r => r.Root.Elements().First().Name.LocalName == "REPLY_CLEAR_ALL_ALERTS") == 1; }));
             Assert.False(device.BellsSounding);
             Assert.True(Math.Abs((device.Clock - DateTime.Now).TotalMinutes) < 1);
             Assert.Empty(device.Alerts);
@@ -216,7 +216,7 @@ namespace TORDABEX.SPC.Tests
                 Assert.True(WaitUntil(step.Value), step.Key.ToString());
             }
             panel.ActZone(2, ZoneCommands.Inhibit, "", "", "CMD_ZONE_CONTROL");
-            Assert.True(WaitUntil(() => panel._zoneErrorCommands.ContainsKey(2)));
+            Assert.True(WaitUntil(() => panel._zoneErrorCommands.TryGetValue(2, out int error) && error == (int)SPCReplyErrors.No_Rights));
             Assert.Equal((int)SPCReplyErrors.No_Rights, panel._zoneErrorCommands[2]);
             Assert.Equal(0, panel._zoneErrorCommands[1]);
 
@@ -231,7 +231,8 @@ namespace TORDABEX.SPC.Tests
         {
             Assert.Null(panel.GetAlerts()); // never connected: no reply
             Connect();
-            device.Alerts.Add(new DeviceAlert { Id = 4, GroupType = AlertGroupType.Zone, GroupId = 2 });
+            lock (device.StateLock)
+                device.Alerts.Add(new DeviceAlert { Id = 4, GroupType = AlertGroupType.Zone, GroupId = 2 });
             PanelAlerts updated = null;
             panel.AlertsUpdated += a => updated = a;
 

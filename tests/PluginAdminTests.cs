@@ -131,9 +131,13 @@ namespace TORDABEX.SPC.Tests
             // A non-hex character is only looked for in a key of the right length.
             Find<TextBox>(page, box).Text = messageKey.EndsWith("NEXT_CHAR") ? text.Substring(1) : text;
 
+            int logged;
+            lock (EnvironmentManager.Instance.Logs)
+                logged = EnvironmentManager.Instance.Logs.Count;
             Assert.False(Save(manager));
 
-            Assert.EndsWith(Texts.GetString(messageKey) + suffix, EnvironmentManager.Instance.Logs.Last());
+            lock (EnvironmentManager.Instance.Logs)
+                Assert.Contains(EnvironmentManager.Instance.Logs.Skip(logged), l => l.EndsWith(Texts.GetString(messageKey) + suffix));
             Assert.Equal(new[] { "SPC Panel" }, dialogs);
             Assert.Equal("50001", manager.GetItem(item.FQID).Properties[nameof(SPCSettingsKey.LocalPort)]);
         }

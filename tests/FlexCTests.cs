@@ -70,6 +70,12 @@ namespace TORDABEX.SPC.Tests
             Assert.True(device.Poll());
             Assert.True(PanelDevice.WaitUntil(() => confirmations == 1));
 
+            // An unsupported key update fails in its handler; the next message is still read and answered.
+            device.AckTimeout = TimeSpan.FromMilliseconds(500);
+            Assert.Null(device.SendMessage(MessageTypes.ENCRYPTION_KEY_UPDATE_CMD));
+            device.AckTimeout = TimeSpan.FromSeconds(5);
+            Assert.True(device.Poll());
+
             Assert.Equal(MessageTypes.NACK, device.SendMessage(MessageTypes.RECONNECT_CMD).MessageId);
             Assert.False(conn.Connected);
         }
@@ -147,6 +153,24 @@ namespace TORDABEX.SPC.Tests
             finally
             {
                 sessions.ForEach(s => s.Dispose());
+            }
+        }
+
+        [Fact]
+        public void SendCutShortByANewConnection_LaterMessagesAreStillSent()
+        {
+            // A peer that reads nothing keeps a large command's send pending until the next
+            // connection closes that socket.
+            using (var stalled = new TcpClient { ReceiveBufferSize = 1024 })
+            {
+                stalled.Connect(IPAddress.Loopback, port);
+                Thread.Sleep(300);
+                var command = new FleXMLMessage("CMD_GET_ZONE_STATUS", "installer", "1234");
+                command.AddCommandAttribute("ZONE_ID", new string('0', 8 << 20));
+                conn.SendCommand(command, command.User, command.Password);
+                Thread.Sleep(1000);
+                using (var next = new PanelDevice(Key))
+                    Assert.True(next.Connect(port));
             }
         }
 

@@ -267,62 +267,68 @@ namespace TORDABEX.SPC.FlexC
         {
             lock (handshakingLocker)
             {
-                handlingAMessage = true;
-                FlexCMessage _msg = new FlexCMessage(this, data.ToArray());
-                if (_msg.MessageId != MessageTypes.POLL_CMD)
-                    Logger.LogDebug(GetType(), String.Format("[{0}]: Data received from {1}:{2}", LOCATION, remoteEP.Address, remoteEP.Port));
-                // Validation
-                if (ValidateMessage(data.ToArray()) != null)
+                try
                 {
+                    handlingAMessage = true;
+                    FlexCMessage _msg = new FlexCMessage(this, data.ToArray());
                     if (_msg.MessageId != MessageTypes.POLL_CMD)
-                        Logger.LogDebug(GetType(), String.Format("[{0}]: Message is {1}", LOCATION, _msg.MessageId));
-                    // Handshaking sequence
-                    System.Console.WriteLine(_msg.MessageId.ToString() + " RECEIVED. [ " + DateTime.Now.ToString("HH:mm:ss") + " ]");
-                    System.Console.WriteLine(_msg.ToTrace("RECEIVED MESSAGE:"));
-                    switch (_msg.MessageId)
+                        Logger.LogDebug(GetType(), String.Format("[{0}]: Data received from {1}:{2}", LOCATION, remoteEP.Address, remoteEP.Port));
+                    // Validation
+                    if (ValidateMessage(data.ToArray()) != null)
                     {
-                        case MessageTypes.CONNECT_CMD:
-                            ProcessConnectCommand(_msg);
-                            break;
+                        if (_msg.MessageId != MessageTypes.POLL_CMD)
+                            Logger.LogDebug(GetType(), String.Format("[{0}]: Message is {1}", LOCATION, _msg.MessageId));
+                        // Handshaking sequence
+                        System.Console.WriteLine(_msg.MessageId.ToString() + " RECEIVED. [ " + DateTime.Now.ToString("HH:mm:ss") + " ]");
+                        System.Console.WriteLine(_msg.ToTrace("RECEIVED MESSAGE:"));
+                        switch (_msg.MessageId)
+                        {
+                            case MessageTypes.CONNECT_CMD:
+                                ProcessConnectCommand(_msg);
+                                break;
 
-                        case MessageTypes.ENCRYPTION_KEY_UPDATE_CMD:
-                            ProcessUpdateEncKeyCommand(_msg);
-                            break;
+                            case MessageTypes.ENCRYPTION_KEY_UPDATE_CMD:
+                                ProcessUpdateEncKeyCommand(_msg);
+                                break;
 
-                        case MessageTypes.POLL_CMD:
-                            ProcessPollCommand(_msg);
-                            break;
+                            case MessageTypes.POLL_CMD:
+                                ProcessPollCommand(_msg);
+                                break;
 
-                        case MessageTypes.RECONNECT_CMD:
-                            ProcessReconnectCommand(_msg);
-                            break;
+                            case MessageTypes.RECONNECT_CMD:
+                                ProcessReconnectCommand(_msg);
+                                break;
 
-                        // SPC Event notification
-                        case MessageTypes.EVENT_CMD:
-                            ProcessEventCommand(_msg);
-                            break;
+                            // SPC Event notification
+                            case MessageTypes.EVENT_CMD:
+                                ProcessEventCommand(_msg);
+                                break;
 
-                        // XML data reception
-                        case MessageTypes.DATA_CMD:
-                            ProcessDataCommand(_msg);
-                            break;
+                            // XML data reception
+                            case MessageTypes.DATA_CMD:
+                                ProcessDataCommand(_msg);
+                                break;
 
-                        case MessageTypes.POLL_ACK:
-                        case MessageTypes.CONNECT_ACK:
-                        case MessageTypes.ENCRYPTION_KEY_UPDATE_ACK:
-                        case MessageTypes.EVENT_ACK:
-                        case MessageTypes.DATA_ACK:
-                            ProcessACK(_msg);
-                            break;
+                            case MessageTypes.POLL_ACK:
+                            case MessageTypes.CONNECT_ACK:
+                            case MessageTypes.ENCRYPTION_KEY_UPDATE_ACK:
+                            case MessageTypes.EVENT_ACK:
+                            case MessageTypes.DATA_ACK:
+                                ProcessACK(_msg);
+                                break;
 
-                        case MessageTypes.NACK:
-                            ProcessNACK(_msg);
-                            break;
+                            case MessageTypes.NACK:
+                                ProcessNACK(_msg);
+                                break;
+                        }
+                        PanelSeqNumber = _msg.SptSequence;
                     }
-                    PanelSeqNumber = _msg.SptSequence;
                 }
-                handlingAMessage = false;
-                _asyncSocketServer.receivingMRE.Set();
+                finally
+                {
+                    handlingAMessage = false;
+                    _asyncSocketServer.receivingMRE.Set();
+                }
             }
         }
 

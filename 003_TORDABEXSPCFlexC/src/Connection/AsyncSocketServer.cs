@@ -461,6 +461,7 @@ namespace TORDABEX.SPC.FlexC.Connection
             catch ( Exception e )
             {
                 Console.WriteLine( e.ToString() );
+                sendingMRE.Set();
             }
         }
     }

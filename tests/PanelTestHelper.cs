@@ -50,6 +50,7 @@ namespace TORDABEX.SPC.Tests
         {
             var queue = new ConcurrentQueue<ISPCNotification>();
             typeof(Panel).GetField("messagesToMilestone", Priv).SetValue(panel, queue);
+            panel.eventsARE = new AutoResetEvent(false);
             var conn = new FlexCConnection("127.0.0.1", panel.ListeningPort, panel.EncryptionKey);
             conn.NewConnectionEstablished += Handler<FlexCConnection.NewConnection>(panel, "_connection_NewConnectionEstablished");
             conn.NewEventReceived += Handler<FlexCConnection.NewEvent>(panel, "_connection_NewEventReceived");
@@ -59,7 +60,6 @@ namespace TORDABEX.SPC.Tests
             conn.ConnectionClosed += Handler<FlexCConnection.DelConnectionClosed>(panel, "_connection_ConnectionClosed");
             conn.StartConnection();
             Get<List<FlexCConnection>>(panel, "_listeningConnections").Add(conn);
-            panel.eventsARE = new AutoResetEvent(false);
             panel._eventSender = sender;
             sender.Init(null, queue, panel.eventsARE);
             sender.Start();

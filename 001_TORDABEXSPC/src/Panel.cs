@@ -263,12 +263,6 @@ namespace TORDABEX.SPC
                 return fxml;
             }
 
-            if (!this._connection.Connected)
-            {
-                this.onSendMessageToLog(true, msgPanelAreaZoneOutputAlert + ".");
-                return fxml;
-            }
-
             // Because this returns on an empty cmdIntrusion, the defaults chosen per panel command
             // below never apply. Callers must always pass the method name.
             if(string.IsNullOrEmpty(cmdIntrusion))
@@ -361,6 +355,12 @@ namespace TORDABEX.SPC
             {
                 msgPanelAreaZoneOutputAlert = string.Format("Panel not connected. Could not perform {0} on alert {1}.", cmd, idPanelAreaZoneOutputAlert);
                 idCmd = (int)Enum.Parse(typeof(AlertCommands), cmd.ToString());
+            }
+
+            if (!this._connection.Connected)
+            {
+                this.onSendMessageToLog(true, msgPanelAreaZoneOutputAlert + ".");
+                return fxml;
             }
 
             if (!idCmd.HasValue)
@@ -1007,8 +1007,10 @@ namespace TORDABEX.SPC
                 return;
             }
             // A new queue is created on each Start. The sender below is handed this instance, so
-            // it must be created before Init.
+            // it must be created before Init. eventsARE is created before the listeners start, so
+            // a panel event handled at once finds it.
             messagesToMilestone = new ConcurrentQueue<ISPCNotification>();
+            eventsARE = new AutoResetEvent(false);
             foreach (IPAddress localIP in NetworkInterface.GetAllNetworkInterfaces()
                 .Where(i => !i.IsReceiveOnly && i.OperationalStatus == OperationalStatus.Up)
                 .SelectMany(i => i.GetIPProperties().UnicastAddresses)
@@ -1034,9 +1036,6 @@ namespace TORDABEX.SPC
                     Logger.LogException(this.GetType(), ex, true);
                 }
             }
-            // eventsARE is created here, after the listeners are started. A panel event handled
-            // before this line finds it still null and throws.
-            eventsARE = new AutoResetEvent(false);
             _eventSender = eventSender;
             _eventSender.Init(null, messagesToMilestone, eventsARE);
             _eventSender.Start();
@@ -1188,7 +1187,7 @@ namespace TORDABEX.SPC
                                     if (att.Name.LocalName.ToUpper() == "RESULT")
                                         result = (SPCReplyErrors)Enum.Parse(typeof(SPCReplyErrors), att.Value);
                                 }
-                                _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_AREA_STATUS] = result;
+                                _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_ZONE_STATUS] = result;
                                 onSendMessageToLog(true, string.Format("Error getting zones configuration ({0}).", result));
                             }
                         }
@@ -1222,7 +1221,7 @@ namespace TORDABEX.SPC
                                 if (att.Name.LocalName.ToUpper() == "RESULT")
                                     result = (SPCReplyErrors)Enum.Parse(typeof(SPCReplyErrors), att.Value);
                             }
-                            _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_AREA_STATUS] = result;
+                            _lastErrorByCommand[SPCFleXMLMethods.REPLY_GET_MG_STATUS] = result;
                             if (result == SPCReplyErrors.OK)
                             {
                                 RemoveNotListed(listOutputs, node, "MG_ID");

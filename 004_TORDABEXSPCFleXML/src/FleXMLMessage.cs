@@ -42,17 +42,16 @@ namespace TORDABEX.SPC.FleXML
         private string CreateXMLHeader()
         {
 
-            // The CRC and both lengths cover only the command document, not the header or
-            // separators. Length counts characters, so it equals the byte count only for ASCII
-            // text.
-            uint currentCrc = DamienG.Security.Cryptography.Crc32.Compute(System.Text.Encoding.ASCII.GetBytes(XMLString));
+            // The CRC and both lengths cover only the command document's UTF-8 bytes, as sent,
+            // not the header or separators.
+            uint currentCrc = DamienG.Security.Cryptography.Crc32.Compute(System.Text.Encoding.UTF8.GetBytes(XMLString));
 
             // No compression and no binary payload are sent, so the compressed length equals the
             // plain length and the binary fields stay at zero.
             XDocument xxt = new XDocument(new XElement(Constants.XML_H_TAG,
                                                             new XAttribute(Constants.XML_H_COMPRESS, "0"),
-                                                            new XAttribute(Constants.XML_H_COMPRESSED_LENGTH, XMLString.Length),
-                                                            new XAttribute(Constants.XML_H_LENGTH, XMLString.Length),
+                                                            new XAttribute(Constants.XML_H_COMPRESSED_LENGTH, System.Text.Encoding.UTF8.GetByteCount(XMLString)),
+                                                            new XAttribute(Constants.XML_H_LENGTH, System.Text.Encoding.UTF8.GetByteCount(XMLString)),
                                                             new XAttribute(Constants.XML_H_BIN_LENGTH, "0"),
                                                             new XAttribute(Constants.XML_H_CRC, currentCrc),
                                                             new XAttribute(Constants.XML_H_BIN_CRC, "0")));

@@ -46,9 +46,10 @@ namespace SPCMonitor
         public static int? GetPropertyAsInt(this Item item, SPCSettingsKey key)
         {
             if (item == null) return null;
-            if (item.Properties.ContainsKey(key.ToString()))
+            int value;
+            if (item.Properties.ContainsKey(key.ToString()) && int.TryParse(item.Properties[key.ToString()], out value))
             { 
-                return int.Parse(item.Properties[key.ToString()]);
+                return value;
             }
             return null;
         }

@@ -368,7 +368,9 @@ namespace SPCMonitor.Admin
 		internal void ShowSaveProgressStart(SPCMonitorItemSaver saver)
 		{
 			// ShowDialog blocks until the saver's form is closed. The reference is kept so that
-			// ShowSaveProgress and ShowSaveProgressEnd can reach the open form.
+			// ShowSaveProgress and ShowSaveProgressEnd can reach the open form; the previous
+			// save's form is disposed here.
+			form?.Dispose();
 			form = new SaveProgressForm(saver);
 			form.ShowDialog();
 		}

@@ -79,14 +79,15 @@ namespace SPCMonitor.Background
                     string commandParameter = string.Empty;
 
                     string strError;
-                    // The error text returned in strError is not checked, so the info log below is
-                    // written even if the panel refused the command.
                     _backgroundPlugin.SendCommandToPanel(itemKind, panelId, panelIP, panelPin,
                         programZoneId, actionCommand, commandParameter, out strError);
 
-                    // A panel command has a null programZoneId and gets the short log line; an
-                    // area or zone command also logs its id, name and kind.
-                    if (string.IsNullOrEmpty(programZoneId))
+                    // A refused or failed command logs its error text. Otherwise a panel command has
+                    // a null programZoneId and gets the short log line; an area or zone command also
+                    // logs its id, name and kind.
+                    if (!string.IsNullOrEmpty(strError))
+                        Logger.LogError(GetType(), string.Format("[SPCActionManager]: ExecuteAction - Action '{0}' command '{1}' to panel '{2}' failed: {3}", actionId, actionCommand, panelId, strError));
+                    else if (string.IsNullOrEmpty(programZoneId))
                         Logger.LogInfo(GetType(), string.Format("[SPCActionManager]: ExecuteAction - Action '{0}' sent command '{1}' to panel '{2}'.", actionId, actionCommand, panelId));
                     else
                         Logger.LogInfo(GetType(), string.Format("[SPCActionManager]: ExecuteAction - Action '{0}' sent command '{1}' to panel '{2}', program/zone id='{3}', name='{4}', kind='{5}'.", actionId, actionCommand, panelId, programZoneId, item.Name, itemKind));

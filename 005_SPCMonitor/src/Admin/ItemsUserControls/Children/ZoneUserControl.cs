@@ -35,8 +35,8 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
 
         internal DetectorTypes ZoneType
         {
-            get { return (DetectorTypes)this.cboZoneType.SelectedItem; }
-            set { this.cboZoneType.SelectedItem = value.ToString(); }
+            get { return (DetectorTypes)Enum.Parse(typeof(DetectorTypes), (string)this.cboZoneType.SelectedValue); }
+            set { this.cboZoneType.SelectedValue = value.ToString(); }
         }
 
         public ZoneUserControl()

@@ -31,15 +31,14 @@ namespace TORDABEX.SPC.Common.Config.Settings
         public DetectorTypes DefaultDetectorType { get; set; }
 
         /// <summary>
-        /// The constructor leaves ListeningIPAddress and the DevMode format strings null. Default
-        /// fills the format strings from CommonSettings.
+        /// The constructor leaves ListeningIPAddress, EncryptionKey, ManagementPassword and the
+        /// DevMode format strings null: no built-in key or password, each panel's are configured.
+        /// Default fills the format strings from CommonSettings.
         /// </summary>
         public SPCSettings()
         {
             this.Name = "SPC Panel";
             this.ListeningPort = 56530;
-            this.EncryptionKey = "00112233445566778899AABBCCDDEEFF00112233445566778899AABBCCDDEEFF";
-            this.ManagementPassword = "5653";
             this.ManagementUser = "TORDABEX";
             this.DefaultDetectorType = DetectorTypes.Volumetric;
         }
@@ -55,8 +54,6 @@ namespace TORDABEX.SPC.Common.Config.Settings
                 {
                     Name = "SPC Panel",
                     ListeningPort = 56530,
-                    EncryptionKey = "00112233445566778899AABBCCDDEEFF00112233445566778899AABBCCDDEEFF",
-                    ManagementPassword = "5653",
                     ManagementUser = "TORDABEX",
                     DefaultDetectorType = DetectorTypes.Volumetric,
                     DevMode_FormatFor_SourceMessageDescription = CommonSettings.Default.CustomTag_MessageDescription,

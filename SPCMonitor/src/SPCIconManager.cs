@@ -257,12 +257,12 @@ namespace SPCMonitor
         /// carries the item as it is at that moment. Swapping the two lines would publish the old
         /// icon.
         /// </summary>
-        internal static void ChangeIconStatus(Item zoneitem, SPCState messageId, DetectorTypes detectorType)
+        internal static void ChangeIconStatus(Item zoneitem, SPCState state, DetectorTypes detectorType)
         {
             // The same state gives a different key for each detector type. For example, an alarm
             // on a Fire zone and on a Gas zone should resolve to Zone_Fire_Alarm and
             // Zone_Gas_Alarm, which use different images.
-            zoneitem.MapIconKey = SPCCommonDefinitions.GetIconKey(messageId, detectorType);
+            zoneitem.MapIconKey = SPCCommonDefinitions.GetIconKey(state, detectorType);
             EventServerControl.Instance.ItemStatusChanged(zoneitem);
         }
         /// <summary>
@@ -270,9 +270,9 @@ namespace SPCMonitor
         /// is chosen by passing SPCItemTypes instead of DetectorTypes, and it follows the same
         /// order of setting the key first and then notifying.
         /// </summary>
-        internal static void ChangeIconStatus(Item item, SPCState messageId, SPCItemTypes itemType)
+        internal static void ChangeIconStatus(Item item, SPCState state, SPCItemTypes itemType)
         {
-            item.MapIconKey = SPCCommonDefinitions.GetIconKey(messageId, itemType);
+            item.MapIconKey = SPCCommonDefinitions.GetIconKey(state, itemType);
             EventServerControl.Instance.ItemStatusChanged(item);
         }
 

@@ -30,10 +30,7 @@ namespace TORDABEX.SPC.FleXML
             {
                 // The header and the command are each followed by a NUL separator, then the whole
                 // buffer is padded to a multiple of 16 bytes.
-                byte[] bytesToBeSent = 
-                    Tools.Get16MultipleArray(System.Text.ASCIIEncoding.UTF8.GetBytes(CreateXMLHeader() + "\0" + XMLString + "\0"));
-
-                return bytesToBeSent;
+                return Tools.Get16MultipleArray(System.Text.Encoding.UTF8.GetBytes(CreateXMLHeader() + "\0" + XMLString + "\0"));
             }
         }
 
@@ -48,7 +45,7 @@ namespace TORDABEX.SPC.FleXML
 
             // No compression and no binary payload are sent, so the compressed length equals the
             // plain length and the binary fields stay at zero.
-            XDocument xxt = new XDocument(new XElement(Constants.XML_H_TAG,
+            XDocument header = new XDocument(new XElement(Constants.XML_H_TAG,
                                                             new XAttribute(Constants.XML_H_COMPRESS, "0"),
                                                             new XAttribute(Constants.XML_H_COMPRESSED_LENGTH, System.Text.Encoding.UTF8.GetByteCount(XMLString)),
                                                             new XAttribute(Constants.XML_H_LENGTH, System.Text.Encoding.UTF8.GetByteCount(XMLString)),
@@ -56,7 +53,7 @@ namespace TORDABEX.SPC.FleXML
                                                             new XAttribute(Constants.XML_H_CRC, currentCrc),
                                                             new XAttribute(Constants.XML_H_BIN_CRC, "0")));
 
-            return xxt.ToString();
+            return header.ToString();
 
         }
 

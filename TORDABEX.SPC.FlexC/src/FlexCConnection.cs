@@ -476,7 +476,7 @@ namespace TORDABEX.SPC.FlexC
             else
             {
                 UInt32 x = 1000000000;
-                _msg.ConnectionID = (uint)( (UInt32)2 * x + (new Random()).Next( (Int32)x) );  // SPC requirement
+                _msg.ConnectionID = (uint)( 2 * x + (new Random()).Next( (Int32)x) );  // SPC requirement
             }
             SessionId = _msg.ConnectionID;
             _msg.RctSequence = MySeqNumber;
@@ -486,7 +486,7 @@ namespace TORDABEX.SPC.FlexC
                 SPT_AccountCode = _msg.SptAccountCode;
 
             _asyncSocketServer.Send(_msg);
-            Connected = (int)msg.MessageId != (int)MessageTypes.NACK;
+            Connected = msg.MessageId != MessageTypes.NACK;
 
             NewConnectionEstablished(this, SPCConnectionInfo.Parse(ConnectionInfo), ConnectionInfo);
         }
@@ -501,23 +501,23 @@ namespace TORDABEX.SPC.FlexC
             FlexCMessage _msg = new FlexCMessage(msg);
             _msg.MessageId = MessageTypes.NACK;
             _asyncSocketServer.Send(_msg);
-            Connected = (int)_msg.MessageId != (int)MessageTypes.NACK;
+            Connected = _msg.MessageId != MessageTypes.NACK;
         }
 
 
         /// <summary>
         /// Validated FlexC messages. Simple validation, only checks the Protcol ID
         /// </summary>
-        /// <param name="vs"></param>
+        /// <param name="frame"></param>
         /// <returns></returns>
-        private byte[] ValidateMessage(byte[] vs)
+        private byte[] ValidateMessage(byte[] frame)
         {
-            if (vs[0] != 0x46)
+            if (frame[0] != 0x46)
             {
-                Logger.LogWarning(GetType(), String.Format("[{0}]: ProtocolID not understood ({1}).", LOCATION, vs[0]));
+                Logger.LogWarning(GetType(), String.Format("[{0}]: ProtocolID not understood ({1}).", LOCATION, frame[0]));
                 return null;
             }
-            return vs;
+            return frame;
         }
 
     }

@@ -99,7 +99,7 @@ namespace TORDABEX.SPC.FlexC
                     uint groupedId = SPCEventHelper.GetGroupedId( id, SPCItemTypes.Zone );
                     if (Enum.IsDefined(typeof(ZoneEvents), groupedId))
                     {
-                        switch ((ZoneEvents)(int)groupedId)
+                        switch ((ZoneEvents)groupedId)
                         {                            
                             case ZoneEvents.Z_Alarm_Begin: state = SPCState.Zone_Alarm; break;
                             case ZoneEvents.Z_Alarm_End: state = SPCState.Zone_Unset; break;
@@ -119,7 +119,7 @@ namespace TORDABEX.SPC.FlexC
                 case SPCEventSource.Area:
                     if (Enum.IsDefined(typeof(AreaEvent), id))
                     {
-                        switch ((AreaEvent)(int)id)
+                        switch ((AreaEvent)id)
                         {
                             case AreaEvent.Area_SetA: state = SPCState.Area_PartSetA; break;
                             case AreaEvent.Area_SetB: state = SPCState.Area_PartSetB; break;
@@ -132,7 +132,7 @@ namespace TORDABEX.SPC.FlexC
                 case SPCEventSource.Panel:
                     if (Enum.IsDefined(typeof(PanelEvents), id))
                     {
-                        switch ((PanelEvents)(int)id)
+                        switch ((PanelEvents)id)
                         {
                             case PanelEvents.Panel_Disconnected: state = SPCState.Panel_Disconnected; break;
                             case PanelEvents.Panel_Connected: state = SPCState.Panel_Connected; break;
@@ -143,7 +143,7 @@ namespace TORDABEX.SPC.FlexC
                 case SPCEventSource.Expander:
                     if (Enum.IsDefined(typeof(ExpanderEvents), id))
                     {
-                        switch ((ExpanderEvents)(int)id)
+                        switch ((ExpanderEvents)id)
                         {
                             case ExpanderEvents.Expander_Disconnected: state = SPCState.Expander_Unknown; break;
                             case ExpanderEvents.Expander_Connected: state = SPCState.Expander_Idle; break;

@@ -185,24 +185,24 @@ namespace TORDABEX.SPC.Common.Definitions
 
         #region Icon Guids
 
-        public static Guid GetIconKey(SPCState messageId, SPCItemTypes itemType)
+        public static Guid GetIconKey(SPCState state, SPCItemTypes itemType)
         {
             // Builds the icon key from item type and state, using one digit for the item type,
             // nine zeros, then the state as two digits. The final group of a Guid must be exactly
-            // 12 hex digits, so this only parses when itemType is 0–9 and messageId is 0–99; a
+            // 12 hex digits, so this only parses when itemType is 0–9 and state is 0–99; a
             // larger value makes the Guid constructor throw FormatException. For example, item
             // type 2 with state 7 gives the last group "200000000007".
-            return new Guid($"{GUID_AB}-{GUID_C_ICONS}-{(int)itemType:0}000000000{(int)messageId:00}");
+            return new Guid($"{GUID_AB}-{GUID_C_ICONS}-{(int)itemType:0}000000000{(int)state:00}");
         }
 
-        public static Guid GetIconKey(SPCState messageId, DetectorTypes detectorType)
+        public static Guid GetIconKey(SPCState state, DetectorTypes detectorType)
         {
             // Zone keys with a detector type use one digit for Zone, seven zeros, two digits of
             // detector type, then two digits of state, which again comes to 12 characters. For
             // example, detector type 3 with state 5 gives "Z00000000305", where Z is the Zone
             // digit. The Icons.Zone_* fields must build the same layout, or a lookup through this
             // overload will not match them.
-            return new Guid($"{GUID_AB}-{GUID_C_ICONS}-{(int)SPCItemTypes.Zone:0}0000000{(int)detectorType:00}{(int)messageId:00}");
+            return new Guid($"{GUID_AB}-{GUID_C_ICONS}-{(int)SPCItemTypes.Zone:0}0000000{(int)detectorType:00}{(int)state:00}");
         }
 
         /// <summary>

@@ -128,7 +128,7 @@ namespace TORDABEX.SPC.FlexC.Connection
         {
             Logger.LogInfo( GetType(), $"[{LOCATION}] Starting the listening socket at {_listeningIpAddress}:{_listeningPort}..." );
 
-            IPAddress ipAd = new IPAddress( Tools.GetIPAddressBiteArray( this._listeningIpAddress ) );
+            IPAddress ipAd = new IPAddress( Tools.GetIPAddressByteArray( this._listeningIpAddress ) );
 
             IPEndPoint ipLocalEndPoint = new IPEndPoint( ipAd, this._listeningPort );
 
@@ -363,11 +363,11 @@ namespace TORDABEX.SPC.FlexC.Connection
                                                          stateObj.bytes.Count, Tools.ByteArrayToHexString(stateObj.bytes.ToArray(), false),
                                                          handler.RemoteEndPoint.ToString());
                       
-                        byte[] data2 = new byte[stateObj.declaredLength];
-                        System.Buffer.BlockCopy(encBytes, 0, data2, 0, 16);
+                        byte[] decrypted = new byte[stateObj.declaredLength];
+                        System.Buffer.BlockCopy(encBytes, 0, decrypted, 0, 16);
                         int newLength;
                         SpcRet ret = EncryptionWrapper.DecryptMessage(this.encryptionKeyBytes, EncryptionWrapper.DefaultEncIV, 
-                            encBytes, 16, encBytes.Length - 16, data2, 
+                            encBytes, 16, encBytes.Length - 16, decrypted, 
                             16, out newLength);
                         if (ret != SpcRet.RET_OK)
                         {
@@ -376,9 +376,9 @@ namespace TORDABEX.SPC.FlexC.Connection
                         }
                         else
                         {
-                            byte[] message = new byte[data2.Length - 64];
-                            Buffer.BlockCopy(data2, 64, message, 0, message.Length);
-                            Console.WriteLine("Desenc: " + Tools.ByteArrayToHexString(data2, false) + "\n " + Encoding.ASCII.GetString(message));
+                            byte[] message = new byte[decrypted.Length - 64];
+                            Buffer.BlockCopy(decrypted, 64, message, 0, message.Length);
+                            Console.WriteLine("Desenc: " + Tools.ByteArrayToHexString(decrypted, false) + "\n " + Encoding.ASCII.GetString(message));
 
                             this.DataReceived.Invoke((IPEndPoint)handler.RemoteEndPoint, stateObj.bytes);
                         }

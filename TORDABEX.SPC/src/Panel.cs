@@ -156,7 +156,7 @@ namespace TORDABEX.SPC
                 {
                     // Areas whose MODE property equals "0" are the ones armed by ArmAll. DisarmAll
                     // targets every area with any other MODE value.
-                    string cmdId = 0.ToString();
+                    string cmdId = ((int)AreaStatus.Area_Unset).ToString();
                     switch (cmd)
                     {
                         case PanelCommands.SilenceAllBells:
@@ -286,7 +286,7 @@ namespace TORDABEX.SPC
             if(!isPanelCommand && !isAreaCommand && !isZoneCommand && !isOutputCommand && !isAlertCommand)
             {
                 msgPanelAreaZoneOutputAlert = string.Empty;
-                idCmd = (int?)null;
+                idCmd = null;
             }
 
             if (isPanelCommand)
@@ -404,7 +404,7 @@ namespace TORDABEX.SPC
                 fxml.Password = password;
 
                 if (isPanelCommand || isAreaCommand || isZoneCommand || isOutputCommand || isAlertCommand)
-                    idCmdItem = (int?)null;
+                    idCmdItem = null;
 
                 if (isPanelCommand)
                 {
@@ -437,10 +437,10 @@ namespace TORDABEX.SPC
                             case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_AREA_CHANGE_MODE:
                                 idCmdItem = idCmd.Value;
                                 break;
-                            // A status query sends a fixed area command of 3 instead of the
+                            // A status query sends a fixed area command of FullSet instead of the
                             // caller's enum value.
                             case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_GET_AREA_CHANGE_MODE_STATUS:
-                                idCmdItem = 3;
+                                idCmdItem = (int)AreaCommands.FullSet;
                                 break;
                             case TORDABEX.SPC.FleXML.Commands.Intrusion.CMD_ZONE_CONTROL:
                                 idCmdItem = idCmd.Value;
@@ -471,7 +471,7 @@ namespace TORDABEX.SPC
 
                 // Attributes are added only for methods that set idCmdItem. Other methods, e.g.
                 // CMD_CLEAR_ALL_ALERTS, go out with no ID attributes.
-                if (idCmdItem.HasValue && idCmdItem.HasValue)
+                if (idCmdItem.HasValue)
                     ConfigureFleXMLMessageAttributes(cmdIntrusion, idPanelAreaZoneOutputAlert, idCmdItem.Value, checkCmdType, ref fxml);
             }
             #endregion
@@ -725,7 +725,6 @@ namespace TORDABEX.SPC
             Dictionary<string, string> errorCodes = new Dictionary<string, string>();
 
             // Zone reasons are coded as 1000 plus the zone number, e.g. reason 1007 means zone 7.
-            int idAreaIni = 1000;
             int idZone = 0;
 
             string spcTurnOnAreaOrOutput = string.Empty;
@@ -763,12 +762,12 @@ namespace TORDABEX.SPC
                         List<int> reasons = _areasForced[areaId].Properties.Where(q => q.Key.StartsWith("REASON_")).Select(u => int.Parse(u.Value)).Where(y => y != 0).ToList();
                         // The bounds are exclusive, so exactly 1000, 2000 or 10000 fall into
                         // neither group and are treated as other reasons.
-                        List<int> reasonsZones = reasons.Where(q => q > 1000 && q < 2000).ToList();
-                        List<int> reasonsOutputs = reasons.Where(q => q > 2000 && q < 10000).ToList();
+                        List<int> reasonsZones = reasons.Where(q => q > (int)SPCReasons.Zone && q < (int)SPCReasons.Alert).ToList();
+                        List<int> reasonsAlerts = reasons.Where(q => q > (int)SPCReasons.Alert && q < (int)SPCReasons.Unknown).ToList();
 
                         int reasonsCount = reasons.Count;
                         int reasonsZonesCount = reasonsZones.Count;
-                        int reasonsOutputsCount = reasonsOutputs.Count;
+                        int reasonsAlertsCount = reasonsAlerts.Count;
 
                         string reasonEntry = string.Empty;
 
@@ -776,19 +775,19 @@ namespace TORDABEX.SPC
                         {
                             reasons.Sort();
                             reasonsZones.Sort();
-                            reasonsOutputs.Sort();                            
+                            reasonsAlerts.Sort();                            
                             // Silencing covers every alert that is not isolated, inhibited or a
-                            // status group, not only those tied to the reported outputs.
+                            // status group, not only those tied to the reported alert reasons.
                             List<SPCAlert> alertsAvailable = this._alerts.Where(q => !q.Value.Isolated && !q.Value.Inhibited && q.Value.GroupType != AlertGroupType.Unknown).Select(u => u.Value).ToList();
 
                             int countEq = 0;
                             if (reasonsZonesCount > 0)
                                 countEq += reasonsZonesCount;
-                            if (reasonsOutputsCount > 0)
-                                countEq += reasonsOutputsCount;
+                            if (reasonsAlertsCount > 0)
+                                countEq += reasonsAlertsCount;
 
                             // Force-arming goes ahead only when every reason is a zone or an
-                            // output. One other reason blocks the whole area.
+                            // alert. One other reason blocks the whole area.
                             if (reasonsCount == countEq)
                             {
                                 if (reasonsZonesCount > 0)
@@ -796,7 +795,7 @@ namespace TORDABEX.SPC
                                     // Opening the zone                            
                                     foreach (var reason in reasonsZones)
                                     {
-                                        idZone = reason - idAreaIni;
+                                        idZone = reason - (int)SPCReasons.Zone;
                                         ActZone(idZone, ZoneCommands.Inhibit, user, password, spcForceArmEnable);
                                         // The 200 ms pauses space out commands on the single
                                         // connection.
@@ -804,9 +803,9 @@ namespace TORDABEX.SPC
                                     }
                                 }
 
-                                if(reasonsOutputsCount > 0)
+                                if(reasonsAlertsCount > 0)
                                 {
-                                    // Output as message to silence
+                                    // Alerts to silence
                                     foreach (var al in alertsAvailable)
                                     {
                                         ActAlert(al, AlertCommands.Inhibit, user, password, spcMsgAlert);
@@ -822,7 +821,7 @@ namespace TORDABEX.SPC
                                 reasonEntry = string.Empty;
                                 foreach (var reason in reasons)
                                 {
-                                    if (!reasonsZones.Contains(reason) && !reasonsOutputs.Contains(reason))
+                                    if (!reasonsZones.Contains(reason) && !reasonsAlerts.Contains(reason))
                                     {
                                         int reasonCodeFind = -1;
                                         reasonEntry = string.Empty;
@@ -834,12 +833,12 @@ namespace TORDABEX.SPC
                                             // SPCReasons lookup, e.g. 1503 becomes 1000 and 150
                                             // becomes 100. Values outside these ranges must match
                                             // an SPCReasons value exactly.
-                                            if (reason > 100 && reason < 1000)
-                                                reasonCodeChk = 100;
-                                            else if (reason > 1000 && reason < 2000)
-                                                reasonCodeChk = 1000;
-                                            else if (reason > 2000 && reason < 10000)
-                                                reasonCodeChk = 2000;
+                                            if (reason > (int)SPCReasons.Area && reason < (int)SPCReasons.Zone)
+                                                reasonCodeChk = (int)SPCReasons.Area;
+                                            else if (reason > (int)SPCReasons.Zone && reason < (int)SPCReasons.Alert)
+                                                reasonCodeChk = (int)SPCReasons.Zone;
+                                            else if (reason > (int)SPCReasons.Alert && reason < (int)SPCReasons.Unknown)
+                                                reasonCodeChk = (int)SPCReasons.Alert;
 
                                             if (reasonCodeGeneric.Equals(reasonCodeChk))
                                             {
@@ -972,7 +971,7 @@ namespace TORDABEX.SPC
 
             try
             {
-                fxml = ConfigureFleXMLMessage(cmd, int.Parse(_spcAlert.AlertId.ToString()), user, password, cmdAlert);
+                fxml = ConfigureFleXMLMessage(cmd, _spcAlert.AlertId, user, password, cmdAlert);
 
                 if (fxml != null)
                 {
@@ -1054,9 +1053,8 @@ namespace TORDABEX.SPC
         {
             if (this.Connected)
             {
-                // 10000 and 10001 are used as this class's own IDs for connection loss and resume
-                // events.
-                var ev = new SPCEvent() { EV_ID = 10000, EV_DESC = SPCEventTranslator.GetEventName(SPCState.Panel_Disconnected) };
+                // PanelEvents are this class's own IDs for connection loss and resume events.
+                var ev = new SPCEvent() { EV_ID = (uint)PanelEvents.Panel_Disconnected, EV_DESC = SPCEventTranslator.GetEventName(SPCState.Panel_Disconnected) };
                 messagesToMilestone.Enqueue(ev);
                 eventsARE.Set();
             }
@@ -1168,8 +1166,8 @@ namespace TORDABEX.SPC
 
                                 if (listZones.ContainsKey(config.Id))
                                 {
-                                    ISPCItemData removedArea;
-                                    listZones.TryRemove(config.Id, out removedArea);
+                                    ISPCItemData removedZone;
+                                    listZones.TryRemove(config.Id, out removedZone);
                                 }
                                 listZones.GetOrAdd(config.Id, config);
                                 confirmConfig = true;
@@ -1207,8 +1205,8 @@ namespace TORDABEX.SPC
                                 config.SetProperties(el);
                                 if (listOutputs.ContainsKey(config.Id))
                                 {
-                                    ISPCItemData removedArea;
-                                    listOutputs.TryRemove(config.Id, out removedArea);
+                                    ISPCItemData removedOutput;
+                                    listOutputs.TryRemove(config.Id, out removedOutput);
                                 }
                                 listOutputs.GetOrAdd(config.Id, config);
                             }
@@ -1251,10 +1249,10 @@ namespace TORDABEX.SPC
 
                             foreach (var el in node.Descendants())
                             {
-                                SPCAlertMessage aux = SPCAlertMessage.Parse(el.ToString());
+                                SPCAlertMessage alertMessage = SPCAlertMessage.Parse(el.ToString());
                                 SPCAlert alert = new SPCAlert();
                                 alert.SetProperties(el);
-                                alert.AlertMessage = aux;
+                                alert.AlertMessage = alertMessage;
                                 alert.PanelId = this.PanelId;
                                 // UniqueID is the key. A later element with the same UniqueID is
                                 // dropped by GetOrAdd.
@@ -1328,18 +1326,18 @@ namespace TORDABEX.SPC
                     case SPCFleXMLMethods.REPLY_GET_AREA_CHANGE_MODE_STATUS:
                         // Entries are replaced, not merged, so each area's REASON_ properties
                         // reflect only the latest status reply.
-                        var listAreasFornced = this._areasForced;
+                        var listAreasForced = this._areasForced;
 
                         foreach (var el in node.Descendants())
                         {
                             SPCAreaConfig config = new SPCAreaConfig();
                             config.SetProperties(el);
-                            if (listAreasFornced.ContainsKey(config.Id))
+                            if (listAreasForced.ContainsKey(config.Id))
                             {
                                 ISPCItemData removedArea;
-                                listAreasFornced.TryRemove(config.Id, out removedArea);
+                                listAreasForced.TryRemove(config.Id, out removedArea);
                             }
-                            listAreasFornced.GetOrAdd(config.Id, config);
+                            listAreasForced.GetOrAdd(config.Id, config);
                         }
 
                         // Releases the single thread waiting in ActArea or GetArmForced, whichever
@@ -1437,7 +1435,7 @@ namespace TORDABEX.SPC
 
             if (!this.Connected)
             {
-                var ev = new SPCEvent() { EV_ID = 10001, EV_DESC = SPCEventTranslator.GetEventName(SPCState.Panel_Connected) };
+                var ev = new SPCEvent() { EV_ID = (uint)PanelEvents.Panel_Connected, EV_DESC = SPCEventTranslator.GetEventName(SPCState.Panel_Connected) };
                 messagesToMilestone.Enqueue(ev);
                 eventsARE.Set();
                 this.Connected = true;
@@ -1500,7 +1498,7 @@ namespace TORDABEX.SPC
         /// </summary>
         public PanelConfiguration GetConfig(bool getAreas = true, bool getZones = true, bool getOutputs = true)
         {
-            bool ok1 = false, ok2 = false, ok3 = false;
+            bool areasOk = false, zonesOk = false, outputsOk = false;
             PanelConfiguration cfg = new PanelConfiguration(PanelId);
 
             // The three steps run in order on one worker task. Each step waits up to 5 s for its
@@ -1512,14 +1510,14 @@ namespace TORDABEX.SPC
                 {
                     var taskAreas = Task<string>.Run(() => { return GetConfig(SPCItemTypes.Area, "AREA", null); });
 
-                    ok1 = taskAreas.Wait(5000) && taskAreas.Result != "ERROR";
+                    areasOk = taskAreas.Wait(5000) && taskAreas.Result != "ERROR";
 
-                    if (ok1)
+                    if (areasOk)
                     {
                         cfg.Areas = new ConcurrentDictionary<int, ISPCItemData>();
                         foreach (var item in this._areas)
                         {
-                            cfg.Areas.GetOrAdd(item.Key, (SPCAreaConfig)item.Value);
+                            cfg.Areas.GetOrAdd(item.Key, item.Value);
                         }
                     }
                     else
@@ -1530,16 +1528,16 @@ namespace TORDABEX.SPC
                 }
                 // On the first configuration, zones are read only if areas succeeded. Once the
                 // panel is configured, each step runs regardless of the one before.
-                if (getZones && (IsConfigured | ok1))
+                if (getZones && (IsConfigured | areasOk))
                 {
                     var taskZones = Task<string>.Run(() => { return GetConfig(SPCItemTypes.Zone, "ZONE", null); });
-                    ok2 = taskZones.Wait(5000) && taskZones.Result != "ERROR";
-                    if (ok2)
+                    zonesOk = taskZones.Wait(5000) && taskZones.Result != "ERROR";
+                    if (zonesOk)
                     {
                         cfg.Zones = new ConcurrentDictionary<int, ISPCItemData>();
                         foreach (var item in this._zones)
                         {
-                            cfg.Zones.GetOrAdd(item.Key, (SPCZoneConfig)item.Value);
+                            cfg.Zones.GetOrAdd(item.Key, item.Value);
                         }
                     }
                     else
@@ -1549,17 +1547,17 @@ namespace TORDABEX.SPC
                     System.Threading.Thread.Sleep(500);
                 }
                 // Outputs depend on the zone step in the same way. With getZones false and
-                // IsConfigured false, ok2 stays false and outputs are skipped.
-                if (getOutputs && (IsConfigured | ok2))
+                // IsConfigured false, zonesOk stays false and outputs are skipped.
+                if (getOutputs && (IsConfigured | zonesOk))
                 {
                     var taskOutputs = Task<string>.Run(() => { return GetConfig(SPCItemTypes.Output, "MG", null); });
-                    ok3 = taskOutputs.Wait(5000) && taskOutputs.Result != "ERROR";
-                    if (ok3)
+                    outputsOk = taskOutputs.Wait(5000) && taskOutputs.Result != "ERROR";
+                    if (outputsOk)
                     {
                         cfg.Outputs = new ConcurrentDictionary<int, ISPCItemData>();
                         foreach (var item in this._outputs)
                         {
-                            cfg.Outputs.GetOrAdd(item.Key, (SPCOutputConfig)item.Value);
+                            cfg.Outputs.GetOrAdd(item.Key, item.Value);
                         }
                     }
                     else
@@ -1583,7 +1581,7 @@ namespace TORDABEX.SPC
             {
                 // IsConfigured becomes true only when all three steps succeeded. Requesting a
                 // subset on the first run therefore leaves the panel unconfigured.
-                this.IsConfigured = ok1 & ok2 & ok3;
+                this.IsConfigured = areasOk & zonesOk & outputsOk;
                 if (!IsConfigured)
                 {
                     var ErrorCode = SPCReplyErrors.Generic;
@@ -1623,9 +1621,9 @@ namespace TORDABEX.SPC
             this.ConfigurationObtained?.Invoke(cfg);
         }
 
-        private void onSendMessageToLog(bool v1, string v2)
+        private void onSendMessageToLog(bool isError, string message)
         {
-            SendMessageToLog?.Invoke(v1, v2);
+            SendMessageToLog?.Invoke(isError, message);
         }
 
         public string GetConfig(SPCItemTypes type, string name, Dictionary<string, string> defaultValues)
@@ -1678,27 +1676,27 @@ namespace TORDABEX.SPC
         /// </summary>
         public void GetArmForced(int idArea)
         {
-            // ok1 is written inside the outer task and read only after t.Wait(), so the wait is
+            // areasOk is written inside the outer task and read only after t.Wait(), so the wait is
             // what makes its value visible here. The copy built into cfg is local and is not
             // passed on.
-            bool ok1 = false;
+            bool areasOk = false;
             
             var t = Task.Factory.StartNew(() =>
             {
                 var taskAreas = Task<string>.Run(() => { return GetArmForced(SPCItemTypes.Area, idArea, "AREA", null); });
 
-                ok1 = taskAreas.Wait(5000) && taskAreas.Result != "ERROR";
+                areasOk = taskAreas.Wait(5000) && taskAreas.Result != "ERROR";
 
                 if(taskAreas != null)
                     taskAreas.Dispose();
 
-                if (ok1)
+                if (areasOk)
                 {
                     TORDABEX.SPC.Common.Config.PanelConfiguration cfg = new TORDABEX.SPC.Common.Config.PanelConfiguration(PanelId);
                     cfg.AreasForced = new ConcurrentDictionary<int, ISPCItemData>();
                     foreach (var item in this._areasForced)
                     {
-                        cfg.AreasForced.GetOrAdd(item.Key, (SPCAreaConfig)item.Value);
+                        cfg.AreasForced.GetOrAdd(item.Key, item.Value);
                     }
                 }
                 else

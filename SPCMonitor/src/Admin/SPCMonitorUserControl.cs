@@ -194,7 +194,7 @@ namespace SPCMonitor.Admin
 
 		/// <summary>
 		/// Checks if the user control contents a valid config item.
-		/// if it is no valid then a meassage is generated with the cause of the issue
+		/// if it is no valid then a message is generated with the cause of the issue
 		/// </summary>
 		/// <param name="message">Message to be written if any error is found</param>
 		/// <returns></returns>
@@ -383,10 +383,10 @@ namespace SPCMonitor.Admin
 		{
 			// Progress reports must carry an SPCMonitorItemSaverState as UserState; a different
 			// type throws on this cast.
-			var userSate = (SPCMonitorItemSaverState)args.UserState;
+			var userState = (SPCMonitorItemSaverState)args.UserState;
 
 			if (form != null)
-				form.Updateprogress(userSate);
+				form.UpdateProgress(userState);
 		}
 
 		/// <summary>
@@ -395,7 +395,7 @@ namespace SPCMonitor.Admin
 		/// <param name="args"></param>
 		internal void ShowSaveProgressEnd(RunWorkerCompletedEventArgs args)
 		{
-			string meassage;
+			string message;
 
 			string separator = Environment.NewLine + "-------------------------------------" + Environment.NewLine;
 			bool allOk = false;
@@ -403,17 +403,17 @@ namespace SPCMonitor.Admin
 			// as saved.
 			if (args.Error != null)
 			{
-				meassage = separator + args.Error.Message + Environment.NewLine + args.Error.StackTrace + separator;
+				message = separator + args.Error.Message + Environment.NewLine + args.Error.StackTrace + separator;
 				allOk = false;
 			}
 			else if (args.Cancelled)
 			{
-				meassage = separator + "Canceled" + separator;
+				message = separator + "Canceled" + separator;
 				allOk = false;
 			}
 			else
 			{
-				meassage = separator + "Configuration process finished correctly" + separator;
+				message = separator + "Configuration process finished correctly" + separator;
 				allOk = true;
 			}
 
@@ -424,9 +424,9 @@ namespace SPCMonitor.Admin
 				form.Close(true);
 
 			if (allOk)
-				System.Windows.Forms.MessageBox.Show(meassage, "Saved", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+				System.Windows.Forms.MessageBox.Show(message, "Saved", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
 			else
-				System.Windows.Forms.MessageBox.Show(meassage, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+				System.Windows.Forms.MessageBox.Show(message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 		}
 	}
 }

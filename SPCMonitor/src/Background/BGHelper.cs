@@ -246,7 +246,7 @@ namespace SPCMonitor.Background
                             // Zone icons here change only when PROC_STATE is a defined Actuated,
                             // Tamper or Normal value. Otherwise no zone is touched.
                             SPCProcState? procState = GetProcState(value);
-                            if (procState.HasValue && procState.HasValue)
+                            if (procState.HasValue)
                             {
                                 // Check that all zone's areas are disarmed
                                 bool areaIsArmed = false;
@@ -263,14 +263,14 @@ namespace SPCMonitor.Background
                                                 DetectorTypes type = zone.GetProperty(SPCSettingsKey.DetectorType) == null ? SPCSettings.Default.DefaultDetectorType : (DetectorTypes)Enum.Parse(typeof(DetectorTypes), SPCExtensions.GetProperty(zone, SPCSettingsKey.DetectorType));
 
                                                 ZoneStatusAsGetStatusCommand responseZoneStatus = (ZoneStatusAsGetStatusCommand)responseStatus;
-                                                if (procState.HasValue && procState.HasValue)
+                                                if (procState.HasValue)
                                                 {
                                                     // The state comes from the expander item and its own
                                                     // status data, but it is applied to the matching
                                                     // zone. The loop returns after the first match, so
                                                     // at most one listed zone is updated per call.
                                                     SPCState? NewState = GetIconFromProcState(areaIsArmed, item, responseZoneStatus, value, type);
-                                                    if (NewState.HasValue && NewState.HasValue)
+                                                    if (NewState.HasValue)
                                                     {
                                                         SPCIconManager.ChangeIconStatus(zone, NewState.Value, type);
                                                         // Returns the expander's own icon key, not the
@@ -401,7 +401,7 @@ namespace SPCMonitor.Background
 
                 SPCProcState? procState = GetProcState(_value);
 
-                if (procState.HasValue && procState.HasValue)
+                if (procState.HasValue)
                 {
                     switch (st)
                     {
@@ -759,20 +759,20 @@ namespace SPCMonitor.Background
             }
 
             List<Item> expanders = Configuration.Instance.GetItemConfigurations(SPCCommonDefinitions.PluginId, null, SPCCommonDefinitions.SPCExpanderKind);
-            string tmpString = string.Empty;
+            string disconnected = string.Empty;
             foreach (Item k in expanders)
             {
-                tmpString = string.Empty;
+                disconnected = string.Empty;
                 // ExpanderDisconnected defaults to "false", so an expander missing the property shows idle.
                 // A value other than "true" or "false" leaves the icon unchanged.
                 if (!k.Properties.ContainsKey(SPCSettingsKey.ExpanderDisconnected.ToString()))
                     k.Properties[SPCSettingsKey.ExpanderDisconnected.ToString()] = "false";
                 if (k.Enabled)
                 {
-                    tmpString = k.Properties[SPCSettingsKey.ExpanderDisconnected.ToString()];
-                    if (!string.IsNullOrEmpty(tmpString))
+                    disconnected = k.Properties[SPCSettingsKey.ExpanderDisconnected.ToString()];
+                    if (!string.IsNullOrEmpty(disconnected))
                     {
-                        switch (tmpString)
+                        switch (disconnected)
                         {
                             case "true":
                                 SPCIconManager.ChangeIconStatus(k, SPCState.Expander_Unknown, SPCItemTypes.Expander);
@@ -922,25 +922,22 @@ namespace SPCMonitor.Background
                 string prefix = "XBUS_";
                 // A null existingItems throws here, so the caller must pass an empty list when no
                 // items exist.
-                int num = existingItems.Count;
-                int num1 = numberOfItems;
-
-                if (num == num1)
+                if (existingItems.Count == numberOfItems)
                 {
                     return;
                 }
-                else if (num > num1)
+                else if (existingItems.Count > numberOfItems)
                 {
                     foreach (Item item in existingItems)
                     {
-                        int aux = -1;
-                        if (int.TryParse(item.GetProperty(SPCSettingsKey.XBusItemInternalOrdinalId), out aux))
+                        int ordinal = -1;
+                        if (int.TryParse(item.GetProperty(SPCSettingsKey.XBusItemInternalOrdinalId), out ordinal))
                         {
                             // Items are removed by ordinal, not by count. With ordinals 1, 2, 4
                             // and numberOfItems 3, only ordinal 4 goes.
-                            if (aux > numberOfItems)
+                            if (ordinal > numberOfItems)
                             {
-                                Logger.LogInfo(typeof(BGHelper), $"[{LOCATION}]: Deleting item {item.Name} with ordinal {aux}");
+                                Logger.LogInfo(typeof(BGHelper), $"[{LOCATION}]: Deleting item {item.Name} with ordinal {ordinal}");
 
                                 Configuration.Instance.DeleteItemConfiguration(SPCCommonDefinitions.PluginId, item);
                                 SecurityAccess.UnregisterItem(item);
@@ -954,7 +951,7 @@ namespace SPCMonitor.Background
                     }
                     return;
                 }
-                else if (num < num1)
+                else if (existingItems.Count < numberOfItems)
                 {
                     if (xBusItemKind == SPCCommonDefinitions.SPCKeypadKind)
                     {

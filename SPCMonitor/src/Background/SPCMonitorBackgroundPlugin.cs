@@ -123,8 +123,7 @@ namespace SPCMonitor.Background
                 }
                 finally
                 {
-                    bool dummy;
-                    _busy.TryRemove(panelId, out dummy);
+                    _busy.TryRemove(panelId, out _);
                 }
             });
         }

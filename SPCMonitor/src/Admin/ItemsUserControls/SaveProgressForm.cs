@@ -23,7 +23,7 @@ namespace SPCMonitor.Admin.ItemsUserControls
 
         }
 
-        internal void Updateprogress(SPCMonitorItemSaverState state)
+        internal void UpdateProgress(SPCMonitorItemSaverState state)
         {
             // The percentage is padded to two digits, so 5 shows as "05% - message".
             tbSaveProgress.AppendText(string.Format("{0:00}% - {1}{2}", state.Percentage, state.Message, Environment.NewLine));

@@ -106,7 +106,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             // included. Zones and outputs are also read from that same parent.
             var itemExpanders = item.GetParent().GetChildren().Where(it => it.FQID.Kind == SPCCommonDefinitions.SPCExpanderKind).ToList();
             string globalListOfZonesAssigned = string.Empty;
-            string globalListOfOutputsssigned = string.Empty;
+            string globalListOfOutputsAssigned = string.Empty;
 
             foreach (var itExp in itemExpanders)
             {
@@ -114,7 +114,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
                 // gives "1;2;5;". A null property adds nothing. The loop also includes this
                 // expander itself.
                 globalListOfZonesAssigned += itExp.GetProperty(SPCSettingsKey.XBusItemZonesAssigned);
-                globalListOfOutputsssigned += itExp.GetProperty(SPCSettingsKey.XBusItemOutputsAssigned);
+                globalListOfOutputsAssigned += itExp.GetProperty(SPCSettingsKey.XBusItemOutputsAssigned);
             }
             dataSourceZones = new SortedList<string, Tuple<string, string>>();
             dataSourceOutputs = new SortedList<string, Tuple<string, string>>();
@@ -215,7 +215,7 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
                 }
             }
             output = string.Empty;
-            if (string.IsNullOrWhiteSpace(globalListOfOutputsssigned))
+            if (string.IsNullOrWhiteSpace(globalListOfOutputsAssigned))
             {
                 foreach (var itOutput in itemOutputs)
                 {
@@ -236,8 +236,8 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
 
                         // As for zones, the split comparison decides, and Contains only filters.
                         // For example, "21;" does not remove output "1".
-                        if (!string.IsNullOrEmpty(globalListOfOutputsssigned) && globalListOfOutputsssigned.Contains(output) && dataSourceOutputs != null && dataSourceOutputs.Keys.Contains(output))
-                            foreach (string outputAssigned in globalListOfOutputsssigned.Split(';'))
+                        if (!string.IsNullOrEmpty(globalListOfOutputsAssigned) && globalListOfOutputsAssigned.Contains(output) && dataSourceOutputs != null && dataSourceOutputs.Keys.Contains(output))
+                            foreach (string outputAssigned in globalListOfOutputsAssigned.Split(';'))
                             {
                                 if (!string.IsNullOrEmpty(outputAssigned) && outputAssigned.Equals(output))
                                 {
@@ -258,17 +258,17 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
         /// The saved zone and output strings come from the hidden text boxes, which are rebuilt on
         /// every list refresh. The text box contents must reflect the lists before this runs.
         /// </summary>
-        internal void UpdateItem(Item currenItem)
+        internal void UpdateItem(Item currentItem)
         {
-            currenItem.Name = DisplayName;
-            currenItem.Enabled = IsEnabled;
-            currenItem.SetProperty(SPCSettingsKey.XBusAddress, Address.ToString());
-            currenItem.SetProperty(SPCSettingsKey.XBusItemZonesAssigned, ListOfZonesAssigned);
-            currenItem.SetProperty(SPCSettingsKey.XBusItemOutputsAssigned, ListOfOutputsAssigned);
+            currentItem.Name = DisplayName;
+            currentItem.Enabled = IsEnabled;
+            currentItem.SetProperty(SPCSettingsKey.XBusAddress, Address.ToString());
+            currentItem.SetProperty(SPCSettingsKey.XBusItemZonesAssigned, ListOfZonesAssigned);
+            currentItem.SetProperty(SPCSettingsKey.XBusItemOutputsAssigned, ListOfOutputsAssigned);
             // The default is written only when the key is absent, so an existing value is never
             // overwritten here.
-            if (!currenItem.Properties.ContainsKey(SPCSettingsKey.ExpanderZonesExtensionAssigned.ToString()))
-                currenItem.SetProperty(SPCSettingsKey.ExpanderZonesExtensionAssigned, "false");
+            if (!currentItem.Properties.ContainsKey(SPCSettingsKey.ExpanderZonesExtensionAssigned.ToString()))
+                currentItem.SetProperty(SPCSettingsKey.ExpanderZonesExtensionAssigned, "false");
         }
         #endregion
 

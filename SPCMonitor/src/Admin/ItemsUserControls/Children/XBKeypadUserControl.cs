@@ -66,13 +66,13 @@ namespace SPCMonitor.Admin.ItemsUserControls.Children
             this.Address = int.Parse(item.GetProperty(SPCSettingsKey.XBusAddress));
         }
 
-        internal void UpdateItem(Item currenItem)
+        internal void UpdateItem(Item currentItem)
         {
-            currenItem.Name = DisplayName;
-            currenItem.Enabled = IsEnabled;
-            currenItem.SetProperty(SPCSettingsKey.XBusAddress, Address.ToString());
-            if (!currenItem.Properties.ContainsKey(SPCSettingsKey.BuildInItem.ToString()))
-                currenItem.SetProperty(SPCSettingsKey.BuildInItem, "false"); //Required so SPC can differenciate Build-in items from user items
+            currentItem.Name = DisplayName;
+            currentItem.Enabled = IsEnabled;
+            currentItem.SetProperty(SPCSettingsKey.XBusAddress, Address.ToString());
+            if (!currentItem.Properties.ContainsKey(SPCSettingsKey.BuildInItem.ToString()))
+                currentItem.SetProperty(SPCSettingsKey.BuildInItem, "false"); //Required so SPC can differenciate Build-in items from user items
         }
 
     }

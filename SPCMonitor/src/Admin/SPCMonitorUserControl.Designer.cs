@@ -28,7 +28,7 @@ namespace SPCMonitor.Admin
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.label1 = new System.Windows.Forms.Label();
+			this.lblName = new System.Windows.Forms.Label();
 			this.textBoxName = new System.Windows.Forms.TextBox();
 			this.chkEnable = new System.Windows.Forms.CheckBox();
 			this.gbConfiguration = new System.Windows.Forms.GroupBox();
@@ -56,15 +56,15 @@ namespace SPCMonitor.Admin
 			((System.ComponentModel.ISupportInitialize)(this.nudKeypads)).BeginInit();
 			this.SuspendLayout();
 			// 
-			// label1
+			// lblName
 			// 
-			this.label1.AutoSize = true;
-			this.label1.Location = new System.Drawing.Point(17, 21);
-			this.label1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(49, 17);
-			this.label1.TabIndex = 0;
-			this.label1.Text = "Name:";
+			this.lblName.AutoSize = true;
+			this.lblName.Location = new System.Drawing.Point(17, 21);
+			this.lblName.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+			this.lblName.Name = "lblName";
+			this.lblName.Size = new System.Drawing.Size(49, 17);
+			this.lblName.TabIndex = 0;
+			this.lblName.Text = "Name:";
 			// 
 			// textBoxName
 			// 
@@ -317,7 +317,7 @@ namespace SPCMonitor.Admin
 			this.Controls.Add(this.gbConfiguration);
 			this.Controls.Add(this.chkEnable);
 			this.Controls.Add(this.textBoxName);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.lblName);
 			this.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
 			this.Name = "SPCMonitorUserControl";
 			this.Size = new System.Drawing.Size(869, 393);
@@ -334,7 +334,7 @@ namespace SPCMonitor.Admin
 
 		#endregion
 
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label lblName;
 		private System.Windows.Forms.TextBox textBoxName;
 		private System.Windows.Forms.CheckBox chkEnable;
 		private System.Windows.Forms.GroupBox gbConfiguration;

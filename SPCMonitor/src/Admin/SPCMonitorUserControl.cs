@@ -60,7 +60,7 @@ namespace SPCMonitor.Admin
 		/// </summary>
         private void InitializeLabels()
         {
-            label1.Text = Resources.LBL_NAME;
+            lblName.Text = Resources.LBL_NAME;
             chkEnable.Text = Resources.LBL_ENABLED;
             lblListeningIPAddress.Text = Resources.LBL_LISTENING_IP;
             lblPort.Text = Resources.LBL_LISTENING_PORT;
